@@ -1,0 +1,23 @@
+using IXVEVO.TALSALIA.TS.NXT;
+using System;
+using System.Windows.Forms;
+
+namespace IXVEVO.TALSALIA.TS
+{
+    /// <summary>
+    /// Main application entry point.
+    /// </summary>
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new MainForm());
+        }
+    }
+}
