@@ -144,25 +144,25 @@ namespace IXVEVO.TALSALIA.TS
                 switch (touch.Action)
                 {
                     case TouchEvent.OneClick:
-                        if (tmpMode == USR.CMN_DEFS.PACKET_DATA.REPORT.MODE.Mouse && !this.twodown)
+                        if (tmpMode == USR.CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_MOUSE && !this.twodown)
                         {
                             this.OnOneClick(touch);
                         }
                         break;
                     case TouchEvent.OneDown:
-                        if (tmpMode == USR.CMN_DEFS.PACKET_DATA.REPORT.MODE.Mouse && !this.twodown)
+                        if (tmpMode == USR.CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_MOUSE && !this.twodown)
                         {
                             this.OnOneDown(touch);
                         }
                         break;
                     case TouchEvent.OneMove:
-                        if (tmpMode == USR.CMN_DEFS.PACKET_DATA.REPORT.MODE.Mouse && !this.twodown)
+                        if (tmpMode == USR.CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_MOUSE && !this.twodown)
                         {
                             OnOneMove(touch);
                         }
                         break;
                     case TouchEvent.OneUp:
-                        if (tmpMode == USR.CMN_DEFS.PACKET_DATA.REPORT.MODE.Mouse && !this.twodown)
+                        if (tmpMode == USR.CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_MOUSE && !this.twodown)
                         {
                             this.OnOneUp(touch);
                         }
@@ -434,7 +434,7 @@ namespace IXVEVO.TALSALIA.TS
             }
             return false;
         }
-        public bool TransmitProfile(SRV.COMMAND command, SRV.ProfileInfo profile)
+        public virtual bool TransmitProfile(SRV.COMMAND command, SRV.ProfileInfo profile)
         {
             if (this.CanTransmit && this.SrvConnected && null != profile)
             {
@@ -486,7 +486,7 @@ namespace IXVEVO.TALSALIA.TS
                 return false;
             }
         }
-        public bool Transmit(SRV.COMMAND uCmd, USR.LBInfo lbInfo)
+        public virtual bool Transmit(SRV.COMMAND uCmd, USR.LBInfo lbInfo)
         {
             SRV.CommandsInfo cmd = new SRV.CommandsInfo();
             cmd.command = uCmd;

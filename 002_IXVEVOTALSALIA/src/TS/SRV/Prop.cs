@@ -135,15 +135,15 @@ namespace IXVEVO.TALSALIA.TS.SRV {
         public void Initialize()
         {
             tsIdentity = "";
-            calibration.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.FIELD_ID.CALIBRATION;
-            calibrationKey.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.FIELD_ID.CALIBRATIONKEY;
-            calibrationStrokes.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.FIELD_ID.CALIBRATIONSTROKES;
-            rightClickKey.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.FIELD_ID.RIGHTCLICKKEY;
-            doubleClickTime.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.FIELD_ID.DOUBLECLICKTIME;
-            reportMode.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.FIELD_ID.REPORTMODE;
-            dragThreshold.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.FIELD_ID.DRAGTHRESHOLD;
-            buzzerTime.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.FIELD_ID.BUZZERTIME;
-            buzzerTone.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.FIELD_ID.BUZZERTONE;
+            calibration.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.PKTID.CALIBRATION;
+            calibrationKey.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.PKTID.CALIBRATIONKEY;
+            calibrationStrokes.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.PKTID.CALIBRATIONSTROKES;
+            rightClickKey.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.PKTID.RIGHTCLICK;
+            doubleClickTime.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.PKTID.DOUBLECLICK;
+            reportMode.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.PKTID.REPORTMODE;
+            dragThreshold.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.PKTID.DRAGTHRESHOLD;
+            buzzerTime.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.PKTID.BUZZERTIME;
+            buzzerTone.PropertyId = (byte)IXVEVO.TALSALIA.TS.USR.PKTID.BUZZERTONE;
         }
 
         public bool IsEmpty()

@@ -2,7 +2,8 @@ using System;
 using System.Drawing;
 using IXVEVO.TALSALIA.MS.USER32;
 using IXVEVO.TALSALIA.TS.SRV;
-using IXVEVO.TALSALIA.MS.USER32.WINUSER;
+using IXVEVO.TALSALIA.TS.USR.RST;
+using static IXVEVO.TALSALIA.MS.USER32.WINUSER;
 
 namespace IXVEVO.TALSALIA.TS.NXT.DATA
 {
@@ -20,13 +21,13 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
             }
         }
 
-        private MOUSEEVENT _firstsubstate;
+        private MOUSEEVENTF _firstsubstate;
         private Point _firstpoint;
         private Size _firstsize;
         private double _camera1scale = 1;
         private double _camera2scale = 1;
 
-        private MOUSEEVENT _secondsubstate;
+        private MOUSEEVENTF _secondsubstate;
         private Point _secondpoint;
         private Size _secondsize;
 
@@ -36,11 +37,11 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
         {
             _recieved = DateTime.Now;
 
-            _firstsubstate = (MOUSEEVENT)input.touchevent1;
+            _firstsubstate = (MOUSEEVENTF)input.touchevent1;
             _firstpoint = input.hotspot1;
             _firstsize = new Size(input.hotsize1);
 
-            _secondsubstate = (MOUSEEVENT)input.touchevent2;
+            _secondsubstate = (MOUSEEVENTF)input.touchevent2;
             _secondpoint = input.hotspot2;
             _secondsize = new Size(input.hotsize2);
 
@@ -502,13 +503,13 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
 
         public bool HasTwo()
         {
-            return _secondsubstate != MOUSEEVENT.MOUSEEVENTF_ABSOLUTE;
+            return _secondsubstate != MOUSEEVENTF.MOUSEEVENTF_ABSOLUTE;
         }
 
         public bool IsNone()
         {
             // no point input
-            return (_firstsubstate & MOUSEEVENT.MOUSEEVENTF_LEFTUP) == MOUSEEVENT.MOUSEEVENTF_LEFTUP;
+            return (_firstsubstate & MOUSEEVENTF.MOUSEEVENTF_LEFTUP) == MOUSEEVENTF.MOUSEEVENTF_LEFTUP;
 
         }
 
@@ -519,7 +520,7 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
 
         public bool IsTwo()
         {
-            return !IsNone() && HasTwo() && !((_secondsubstate & MOUSEEVENT.MOUSEEVENTF_LEFTUP) == MOUSEEVENT.MOUSEEVENTF_LEFTUP); // two begin
+            return !IsNone() && HasTwo() && !((_secondsubstate & MOUSEEVENTF.MOUSEEVENTF_LEFTUP) == MOUSEEVENTF.MOUSEEVENTF_LEFTUP); // two begin
         }
 
 

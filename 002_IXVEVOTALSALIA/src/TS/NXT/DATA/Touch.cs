@@ -1,5 +1,5 @@
 using System;
-using IXVEVO.TALSALIA.MS.USER32.WINUSER;
+using static IXVEVO.TALSALIA.MS.USER32.WINUSER;
 using System.Drawing;
 
 namespace IXVEVO.TALSALIA.TS.NXT.DATA
