@@ -1,7 +1,7 @@
 namespace IXVEVO.TALSALIA.TS.FRM
 {
     using IXVEVO.TALSALIA.TS.CMN;
-    using IXVEVO.TALSALIA.TS.NXT.DEVICE;
+    using static IXVEVO.TALSALIA.TS.NXT.DEVICE;
     using IXVEVO.TALSALIA.TS.SRV;
     using IXVEVO.TALSALIA.TS.USR;
     using Microsoft.Win32.SafeHandles;
@@ -615,7 +615,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
 
         /// <summary>
         /// Decides where the device list comes from. Under a non-system account, the list and
-        /// settings are loaded from AppConfig and the device is opened at once. Under LocalSystem
+        /// settings are loaded from ServiceConfig and the device is opened at once. Under LocalSystem
         /// only FormIsLoadedEvent is raised, and devices must then come through GetDeviceInfo.
         /// </summary>
         private void Initialize()
@@ -625,8 +625,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
                 WindowsIdentity identity = new WindowsIdentity(WindowsIdentity.GetCurrent().Token);
                 if (!identity.IsSystem)
                 {
-                    this._devices = AppConfig.GetTsDeviceInfo();
-                    this._tsSettings = AppConfig.GetTsSettings();
+                    this._devices = S.ServiceConfig.GetTsDeviceInfo();
+                    this._tsSettings = S.ServiceConfig.GetTsSettings();
 
                     this.DeviceArrival();
                 }
@@ -645,8 +645,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
                 // user-account path; anything else raises FormIsLoadedEvent.
                 if (Application.ExecutablePath.ToUpperInvariant().EndsWith("HPTSEnFrm.exe".ToUpperInvariant(), StringComparison.InvariantCulture))
                 {
-                    this._devices = AppConfig.GetTsDeviceInfo();
-                    this._tsSettings = AppConfig.GetTsSettings();
+                    this._devices = S.ServiceConfig.GetTsDeviceInfo();
+                    this._tsSettings = S.ServiceConfig.GetTsSettings();
 
                     this.DeviceArrival();
                 }
@@ -945,10 +945,10 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     // Only HID or MOUSE mode is saved. The device is switched to NEUTRAL and the
                     // mode restored in the SESSION_UAC_OFF case; in any other mode _currentMode
                     // stays 0xff and nothing is restored later.
-                    if (_currentstate.mode == CMN_DEFS.PACKET_DATA.REPORT.MODE.HID || _currentstate.mode == CMN_DEFS.PACKET_DATA.REPORT.MODE.MOUSE)
+                    if (_currentstate.mode == CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DIGITIZER_MTOUCH || _currentstate.mode == CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_MOUSE)
                     {
                         _currentMode = (byte)_currentstate.mode;
-                        _desiredstate.mode = IXVEVO.TALSALIA.TS.USR.CMN_DEFS.PACKET_DATA.REPORT.MODE.NEUTRAL;
+                        _desiredstate.mode = IXVEVO.TALSALIA.TS.USR.CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DISABLED;
                         _currentstate.modeStatus.Reset();
                         this.WriteDesiredDeviceState();
                         this._bCanSendProfile = false;
@@ -1696,7 +1696,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     }
                     break;
                 case PACKET_COMMAND.PACKET_COMMAND_DRAG:
-                    if (this._currentstate.dragthreshold != this._readdata.DataByte)
+                    if (this._currentstate.dragthreshold != this._readdata.DataUshort)
                     {
                         this._isNewState = true;
                     }
@@ -2031,7 +2031,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
         {
             DEVICE_PACKET packet = new DEVICE_PACKET();
             packet.DeviceId = _currentDevice.ProductId;
-            if (lbInfo.IdType == LB_TOUCHID.TOUCHID) //Touchid
+            if (lbInfo.IdType == LB_TOUCHID.DIGITID) //Touchid
             {
                 packet.Command = PACKET_COMMAND.PACKET_COMMAND_DIGITIZER_LBACK;
             }

@@ -1,4 +1,5 @@
 using System.Configuration;
+using IXVEVO.TALSALIA.TS.S;
 namespace IXVEVO.TALSALIA.TS.FRM
 {    
 public class TSSettingCollection : ConfigurationElementCollection
