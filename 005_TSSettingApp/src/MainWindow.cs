@@ -1161,19 +1161,19 @@ namespace TSSettingApp
 			int unit = int.MinValue;
 			switch ((IXVEVO.TALSALIA.TS.USR.PKTID)id)
 			{
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DURATION:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTIME:
 					unit = BuzzerDurationTB.Maximum - BuzzerDurationTB.Minimum;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.TONE:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTONE:
 					unit = BuzzerToneTB.Maximum - BuzzerToneTB.Minimum;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DBL_TAP_SPD:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DOUBLECLICK:
 					unit = DoubleClickSpeedTB.Maximum - DoubleClickSpeedTB.Minimum;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DBL_TAP_RNG:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DRAGTHRESHOLD:
 					unit = DoubleClickAreaTB.Maximum - DoubleClickAreaTB.Minimum;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.RGHT_CLK_DLY:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.RIGHTCLICK:
 					unit = RightClickHoldTimeTB.Maximum - RightClickHoldTimeTB.Minimum;
 					break;
 				default:
@@ -1194,7 +1194,7 @@ namespace TSSettingApp
 			}
 			switch ((IXVEVO.TALSALIA.TS.USR.PKTID)id)
 			{
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DURATION:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTIME:
 					if (value == 0)
 					{
 						BuzzerDisableRB.Checked = true;
@@ -1213,23 +1213,23 @@ namespace TSSettingApp
 						BuzzerFrequencyGB.Enabled = true;
 					}
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.TONE:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTONE:
 					BuzzerToneTB.Value = value;
 					_buzzerTestButton.DoubleClickTime = value;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DBL_TAP_SPD:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DOUBLECLICK:
 					DoubleClickSpeedTB.Value = value;
 					_mouseTestButton.DoubleClickTime = value*12;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DBL_TAP_RNG:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DRAGTHRESHOLD:
 					DoubleClickAreaTB.Value = value;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.RGHT_CLK_DLY:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.RIGHTCLICK:
 					RightClickHoldTimeTB.Value = value;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZ_MODE://calibration mode returned from device.
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.CALIBRATION://calibration mode returned from device.
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.MODE:
+				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.REPORTMODE:
 					switch (value)
 					{
 						#region Disable
@@ -1369,7 +1369,7 @@ namespace TSSettingApp
 			{
 				if (_commandLines != null && _commandLines.Length > 0 && _commandLines[0].ToLowerInvariant() == "/hardwarecal")
 				{
-					_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZ_MODE, (int)USR.BZZMD.CALIBRATE);
+					_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.CALIBRATION, USR.CMN_DEFS.PACKET_DATA.CALIBRATION.COMMAND.PACKET_DATA_CALIB_START);
 				}
 				else
 				{
@@ -1401,27 +1401,27 @@ namespace TSSettingApp
 
 		private void BuzzerDurationTB_MouseUp(object sender, MouseEventArgs e)
 		{
-			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DURATION, BuzzerDurationTB.Value);
+			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTIME, BuzzerDurationTB.Value);
 		}
 
 		private void BuzzerToneTB_MouseUp(object sender, MouseEventArgs e)
 		{
-			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.TONE, BuzzerToneTB.Value);
+			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTONE, BuzzerToneTB.Value);
 		}
 
 		private void DoubleClickSpeedTB_MouseUp(object sender, MouseEventArgs e)
 		{
-			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DBL_TAP_SPD, DoubleClickSpeedTB.Value);
+			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DOUBLECLICK, DoubleClickSpeedTB.Value);
 		}
 
 		private void DoubleClickAreaTB_MouseUp(object sender, MouseEventArgs e)
 		{
-			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DBL_TAP_RNG, DoubleClickAreaTB.Value);
+			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DRAGTHRESHOLD, DoubleClickAreaTB.Value);
 		}
 
 		private void RightClickHoldTimeTB_MouseUp(object sender, MouseEventArgs e)
 		{
-			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.RGHT_CLK_DLY, RightClickHoldTimeTB.Value);
+			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.RIGHTCLICK, RightClickHoldTimeTB.Value);
 		}
 
 		private void ToneHighLabel_Click(object sender, EventArgs e)

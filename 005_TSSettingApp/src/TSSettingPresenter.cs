@@ -64,7 +64,7 @@ namespace TSSettingApp
             set
             {
                 _touchScreenMode = value;
-                ChangeTouchScreenSettings(PKTID.USR_PKT_TSCALIBRATION_MODE, _touchScreenMode);
+                ChangeTouchScreenSettings(PKTID.REPORTMODE, _touchScreenMode);
             }
         }
 
@@ -77,7 +77,7 @@ namespace TSSettingApp
             set
             {
                 _buzzerMode = value;
-                ChangeTouchScreenSettings(PKTID.USR_PKT_BEEP_TIME, _buzzerMode);
+                ChangeTouchScreenSettings(PKTID.BUZZERTIME, _buzzerMode);
             }
         }
 
@@ -164,16 +164,16 @@ namespace TSSettingApp
             {
                 case CalibrationStatus.STARTED:
                     _currentMode = _current.Mode.CurrentValue;
-                    if (_current.Mode.CurrentValue != (ushort)CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_DIGITIZED)
+                    if (_current.Mode.CurrentValue != (ushort)CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DIGITIZER_ENABLED)
                     {
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_TSCALIBRATION_MODE, (ushort)CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_DIGITIZED);
+                        _ipcClass._ipc.SetPocket(PKTID.REPORTMODE, (ushort)CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DIGITIZER_ENABLED);
                     }
                     break;
                 case CalibrationStatus.CANCELLED:
                 case CalibrationStatus.COMPLETED:
                     if (_currentMode != _current.Mode.CurrentValue)
                     {
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_TSCALIBRATION_MODE, _currentMode);
+                        _ipcClass._ipc.SetPocket(PKTID.REPORTMODE, _currentMode);
                     }
                     break;
             }
@@ -310,7 +310,7 @@ namespace TSSettingApp
                 switch (id)
                 {
                         // Buzzer Time
-                    case PKTID.USR_PKT_BEEP_TIME:                        
+                    case PKTID.BUZZERTIME:                        
                         result = 4; 
                         
                         if (value == 0)
@@ -338,10 +338,10 @@ namespace TSSettingApp
                                 }
                             }
                         
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_BEEP_TIME, result);
+                        _ipcClass._ipc.SetPocket(PKTID.BUZZERTIME, result);
                         break;
                         // Buzzer Tone
-                    case PKTID.USR_PKT_BEEP_TONE:                    
+                    case PKTID.BUZZERTONE:                    
                         result = (ushort)(Math.Round((decimal)value * (decimal)_initial.BuzzerToneFactor));
                         if (result <= _initial.BuzzerTone.MinimumValue)
                         {
@@ -351,7 +351,7 @@ namespace TSSettingApp
                         {
                             result = _initial.BuzzerTone.MaximumValue;
                         }
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_BEEP_TONE, result);
+                        _ipcClass._ipc.SetPocket(PKTID.BUZZERTONE, result);
                         break;
                         // Left Click Threshold
                     case PKTID.USR_PKT_LBUTTON_THRESHOLD:
@@ -364,7 +364,7 @@ namespace TSSettingApp
                     case PKTID.USR_PKT_LOW_POWER:
                         break;
                         // Double Click Time                        
-                    case PKTID.USR_PKT_DOUBLECLICK_TIME:                      
+                    case PKTID.DOUBLECLICK:                      
                         result = (ushort)(Math.Round((decimal)value * (decimal)_initial.DoubleClickTimeFactor));
                         if (result <= _initial.DoubleClickTime.MinimumValue)
                         {
@@ -374,10 +374,10 @@ namespace TSSettingApp
                         {
                             result = _initial.DoubleClickTime.MaximumValue;
                         }
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_DOUBLECLICK_TIME, result);
+                        _ipcClass._ipc.SetPocket(PKTID.DOUBLECLICK, result);
                         break;
                         // Drag Threshold
-                    case PKTID.USR_PKT_DRAG_THRESHOLD:
+                    case PKTID.DRAGTHRESHOLD:
                         result = (ushort)(Math.Round((decimal)value * (decimal)_initial.DragThresholdFactor));
                         if (result <= _initial.DragThreshold.MinimumValue)
                         {
@@ -387,24 +387,24 @@ namespace TSSettingApp
                         {
                             result = _initial.DragThreshold.MaximumValue;
                         }
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_DRAG_THRESHOLD, result);
+                        _ipcClass._ipc.SetPocket(PKTID.DRAGTHRESHOLD, result);
                         break;
                         // Mode
-                    case PKTID.USR_PKT_TSCALIBRATION_MODE:
-                        result = (ushort)CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_RESET;
+                    case PKTID.REPORTMODE:
+                        result = (ushort)CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DIGITIZER_MTOUCH;
                         if (value == 0)
                         {
-                            result = (ushort)CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_DONTCARE;
+                            result = (ushort)CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DISABLED;
                         }
                         else
                         {
-                            result = (ushort)CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_RESET;
+                            result = (ushort)CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DIGITIZER_MTOUCH;
                         }
                         
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_TSCALIBRATION_MODE, result);
+                        _ipcClass._ipc.SetPocket(PKTID.REPORTMODE, result);
                         break;
                         // Right Click Delay
-                    case PKTID.USR_PKT_RBUTTON_DELAY:
+                    case PKTID.RIGHTCLICK:
                         result = (ushort)(Math.Round((decimal)value * (decimal)_initial.RightClickDelayFactor));
                         if (result <= _initial.RightClickDelay.MinimumValue)
                         {
@@ -414,7 +414,11 @@ namespace TSSettingApp
                         {
                             result = _initial.RightClickDelay.MaximumValue;
                         }
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_RBUTTON_DELAY, result);
+                        _ipcClass._ipc.SetPocket(PKTID.RIGHTCLICK, result);
+                        break;
+                        // Hardware calibration
+                    case PKTID.CALIBRATION:
+                        _ipcClass._ipc.SetPocket(PKTID.CALIBRATION, (ushort)value);
                         break;
                     default:
                         break;
@@ -470,42 +474,42 @@ namespace TSSettingApp
                 {
                     if (_initial.BuzzerTime.CurrentValue != _current.BuzzerTime.CurrentValue)
                     {
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_BEEP_TIME, _initial.BuzzerTime.CurrentValue);
+                        _ipcClass._ipc.SetPocket(PKTID.BUZZERTIME, _initial.BuzzerTime.CurrentValue);
                     }
                 }
                 if (_initial.buzzertonevalid && _current.buzzertonevalid)
                 {
                     if (_initial.BuzzerTone.CurrentValue != _current.BuzzerTone.CurrentValue)
                     {
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_BEEP_TONE, _initial.BuzzerTone.CurrentValue);
+                        _ipcClass._ipc.SetPocket(PKTID.BUZZERTONE, _initial.BuzzerTone.CurrentValue);
                     }
                 }
                 if (_initial.doubleclickvalid && _current.doubleclickvalid)
                 {
                     if (_initial.DoubleClickTime.CurrentValue != _current.DoubleClickTime.CurrentValue)
                     {
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_DOUBLECLICK_TIME, _initial.DoubleClickTime.CurrentValue);
+                        _ipcClass._ipc.SetPocket(PKTID.DOUBLECLICK, _initial.DoubleClickTime.CurrentValue);
                     }
                 }
                 if (_initial.dragthresholdvalid && _current.dragthresholdvalid)
                 {
                     if (_initial.DragThreshold.CurrentValue != _current.DragThreshold.CurrentValue)
                     {
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_DRAG_THRESHOLD, _initial.DragThreshold.CurrentValue);
+                        _ipcClass._ipc.SetPocket(PKTID.DRAGTHRESHOLD, _initial.DragThreshold.CurrentValue);
                     }
                 }
                 if (_initial.modevalid && _current.modevalid)
                 {
                     if (_initial.Mode.CurrentValue != _current.Mode.CurrentValue)
                     {
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_TSCALIBRATION_MODE, _initial.Mode.CurrentValue);
+                        _ipcClass._ipc.SetPocket(PKTID.REPORTMODE, _initial.Mode.CurrentValue);
                     }
                 }
                 if (_initial.rightclickdelayvalid && _current.rightclickdelayvalid)
                 {
                     if (_initial.RightClickDelay.CurrentValue != _current.RightClickDelay.CurrentValue)
                     {
-                        _ipcClass._ipc.SetPocket(PKTID.USR_PKT_RBUTTON_DELAY, _initial.RightClickDelay.CurrentValue);
+                        _ipcClass._ipc.SetPocket(PKTID.RIGHTCLICK, _initial.RightClickDelay.CurrentValue);
                     }
                 }
             }
@@ -607,7 +611,7 @@ namespace TSSettingApp
 
                     switch (packetId)
                     {
-                        case PKTID.USR_PKT_BEEP_TIME:
+                        case PKTID.BUZZERTIME:
                             if (!_initial.buzzertimevalid)
                             {
                                 _initial.BuzzerTime = pocket;
@@ -615,7 +619,7 @@ namespace TSSettingApp
                             }
                             _current.BuzzerTime = pocket;
 
-                            if (pocket.CurrentValue == (int)CMN_DEFS.PACKET.BEEPTIMEOFF)
+                            if (pocket.CurrentValue == CMN_DEFS.PACKET_DATA.BUZZER.TIME.PACKET_BUZZER_TIME_DISABLED)
                             {
                                 value = (int)CMN_DEFS.PACKET_DATA.REPORT.BUTTON_MODE.BUTTON_MODE_OFF;
                             }
@@ -634,7 +638,7 @@ namespace TSSettingApp
                             
                             _view.Update(value, (int)packetId);
                             break;
-                        case PKTID.USR_PKT_BEEP_TONE:
+                        case PKTID.BUZZERTONE:
                             if (!_initial.buzzertonevalid)
                             {
                                 _initial.BuzzerTone = pocket;
@@ -651,7 +655,7 @@ namespace TSSettingApp
                             break;
                         case PKTID.USR_PKT_LOW_POWER:
                             break;
-                        case PKTID.USR_PKT_DOUBLECLICK_TIME:
+                        case PKTID.DOUBLECLICK:
                             if (!_initial.doubleclickvalid)
                             {
                                 _initial.DoubleClickTime = pocket;
@@ -662,7 +666,7 @@ namespace TSSettingApp
                             value = (int)Math.Round((decimal)pocket.CurrentValue / (decimal)_initial.DoubleClickTimeFactor);
                             _view.Update(value, (int)packetId);
                             break;
-                        case PKTID.USR_PKT_DRAG_THRESHOLD:
+                        case PKTID.DRAGTHRESHOLD:
                             if (!_initial.dragthresholdvalid)
                             {
                                 _initial.DragThreshold = pocket;
@@ -673,7 +677,7 @@ namespace TSSettingApp
                             value = (int)Math.Round((decimal)pocket.CurrentValue / (decimal)_initial.DragThresholdFactor);
                             _view.Update(value, (int)packetId);
                             break;
-                        case PKTID.USR_PKT_TSCALIBRATION_MODE:
+                        case PKTID.REPORTMODE:
                             if (!_initial.modevalid)
                             {
                                 _initial.Mode = pocket;
@@ -683,21 +687,21 @@ namespace TSSettingApp
                             CMN_DEFS.PACKET_DATA.REPORT.MODE mode = (CMN_DEFS.PACKET_DATA.REPORT.MODE)(byte)pocket.CurrentValue;
                             switch (mode)
                             {
-                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_DONTCARE:
+                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DISABLED:
                                     _view.Update((int)mode, (int)packetId);
                                     break;
-                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_DIGITIZED:
-                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_MOUSE:
-                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_UNCALIBRATED:
-                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_RAW:
-                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.USR_CMN_MODE_RESET:
+                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DIGITIZER_ENABLED:
+                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_MOUSE:
+                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_BOTH:
+                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_MTOUCH:
+                                case CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DIGITIZER_MTOUCH:
                                     _view.Update((int)mode, (int)packetId);
                                     break;
                                 default:
                                     break;
                             }
                             break;
-                        case PKTID.USR_PKT_RBUTTON_DELAY:
+                        case PKTID.RIGHTCLICK:
                             if (!_initial.rightclickdelayvalid)
                             {
                                 _initial.RightClickDelay = pocket;

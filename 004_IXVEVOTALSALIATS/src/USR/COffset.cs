@@ -94,6 +94,16 @@ namespace IXVEVO.TALSALIA.TS.USR
                     PACKET_REPORT_MODE_DIGITIZER_ENABLED = 4,
                     PACKET_REPORT_MODE_DIGITIZER_MTOUCH = 6,
                 }
+
+                /// <summary>
+                /// positions of the settings app's buzzer duration trackbar: OFF disables the buzzer
+                /// </summary>
+                public enum BUTTON_MODE
+                {
+                    BUTTON_MODE_OFF     = 0,
+                    BUTTON_MODE_ON      = 1,
+                    BUTTON_MODE_DEFAULT = 21,
+                }
             }
 
             public static class RIGHT_CLICK
@@ -122,8 +132,42 @@ namespace IXVEVO.TALSALIA.TS.USR
             PACKET_STATUS_FACTORY           = 36,
             PACKET_STATUS_NUMLOCK           = 70,
             PACKET_STATUS_CAPSLOCK          = 71,
-            PACKET_STATUS_SCROLLLOCK        = 72
+            PACKET_STATUS_SCROLLLOCK        = 72,
+
+            // service and driver states
+            USR_SERVICE_DISCONNECTED        = 100,
+            USR_TOUCHPANEL_DETECTED         = 101,
+            USR_TOUCHPANEL_REMOVED          = 102,
+            USR_DRIVER_BOUND                = 103,
+            USR_DRIVER_REMOVED              = 104,
+            USR_DRIVER_CORRUPTED            = 105,
+            USR_DRIVER_INIT_FAILED          = 106,
+            USR_DRIVER_PNP_FAILED           = 107,
+            USR_INVALID_CONPORT             = 108,
+            USR_INVALID_CONSPEED            = 109,
+            USR_INVALID_CONPROT             = 110,
+            USR_INVALID_CONVOLTAGE          = 111,
+            USR_INVALID_CONPARAM            = 112,
+            USR_UNEXPECTED_CONDATA          = 113,
+            USR_CONPORT_OPEN_FAILED         = 114,
+            USR_INVALID_CONPORT_CONFIG      = 115,
+            USR_INVALID_CONPORT_TIMEOUTS    = 116,
+            USR_INVALID_CONPORT_MASK        = 117,
+            USR_IO_WAIT_FAILED              = 118,
+            USR_IO_READ_FAILED              = 119
         };
+    }
+
+    /// <summary>
+    /// touch screen states as the settings app shows them, by the report mode the device is in
+    /// </summary>
+    public enum TSMODE
+    {
+        DISABLE     = (int)CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DISABLED,
+        ENABLE      = (int)CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DIGITIZER_ENABLED,
+        DEFAULT     = (int)CMN_DEFS.PACKET_DATA.REPORT.PACKET_REPORT_MODE_DEFAULT,
+        HYBRID      = (int)CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_BOTH,
+        LITE2_TAP   = (int)CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_MOUSE,
     }
 
     /// <summary>

@@ -39,6 +39,9 @@ namespace IXVEVO.TALSALIA.TS.USR
         REPORTMODE          = 21,
         DRAGTHRESHOLD       = 22,
         BUZZERTIME          = 23,
-        BUZZERTONE          = 24
+        BUZZERTONE          = 24,
+        USR_PKT_LBUTTON_THRESHOLD = 25,
+        USR_PKT_BEZEL_MAP   = 26,
+        USR_PKT_LOW_POWER   = 27
     }
 }
