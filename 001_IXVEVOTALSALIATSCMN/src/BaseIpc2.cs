@@ -108,6 +108,8 @@ namespace IXVEVO.TALSALIA.TS.CMN
 							}
 							catch(Exception)
 							{
+								if (x == 4)
+									throw;
 								System.Threading.Thread.Sleep(100);
 								continue;
 							}

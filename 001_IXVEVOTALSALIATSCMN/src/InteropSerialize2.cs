@@ -11,6 +11,12 @@ namespace IXVEVO.TALSALIA.TS.CMN
 			_parent = parent;
 		}
 
+		// An infinite lifetime, as Transaction has, so a remoted callback never expires while idle
+		public override object InitializeLifetimeService()
+		{
+			return null;
+		}
+
 		internal bool SendEvent(Guid sender, string message)
 		{
 			if(((BaseIpc2)_parent).RemoteMessage != null)

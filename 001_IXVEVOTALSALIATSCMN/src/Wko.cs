@@ -29,9 +29,6 @@ namespace IXVEVO.TALSALIA.TS.CMN
 			BinaryClientFormatterSinkProvider clientProvider = null;		
 			Hashtable ht = null;
 			IpcChannel ipc = null;
-			string sPath = null;
-			Uri uri = null;
-			string sUri = null;
 	
 			try
 			{
@@ -39,7 +36,7 @@ namespace IXVEVO.TALSALIA.TS.CMN
 				sEveryone = ((NTAccount)sidEveryone.Translate(typeof(NTAccount))).ToString();
 				 
 				serverProvider = new BinaryServerFormatterSinkProvider();
-				serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
+				serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
 				clientProvider = new BinaryClientFormatterSinkProvider();
 		
 				ht = new Hashtable();
@@ -50,36 +47,12 @@ namespace IXVEVO.TALSALIA.TS.CMN
 				ipc = new IpcChannel(ht,clientProvider,serverProvider);
 
                 ChannelServices.RegisterChannel(ipc, ensureSecurity);
-				RemotingConfiguration.RegisterWellKnownServiceType(type, objectName, WellKnownObjectMode.Singleton);
+				// The owner gets the published object itself and subscribes to its events in-process,
+				// so no delegate crosses the channel and remote callers need only Low deserialization.
+				MarshalByRefObject local = (MarshalByRefObject)Activator.CreateInstance(type);
+				RemotingServices.Marshal(local, objectName, type);
 
-				sPath = string.Empty;
-				foreach(IChannel channel in ChannelServices.RegisteredChannels)
-				{				
-					if (channel.GetType().Equals(typeof(IpcChannel)))
-					{
-						foreach(string s in ((ChannelDataStore)((IpcChannel)channel).ChannelData).ChannelUris)
-						{
-							uri = new Uri(s);
-							sUri = uri.ToString();
-							if(sUri.Contains(portName))
-							{
-								sPath = sUri;
-							}
-						}
-					}
-				}
-
-				string sRegisteredName = string.Empty;
-				foreach(WellKnownServiceTypeEntry entry in RemotingConfiguration.GetRegisteredWellKnownServiceTypes())
-				{
-					 string opath = entry.ObjectUri;
-					 if(opath.Contains(objectName))
-						 sRegisteredName = opath;
-				}
-
-				string iPath = sPath + sRegisteredName;
-
-				return Activator.GetObject(type, iPath);
+				return local;
 			}
 			catch(Exception)
 			{
