@@ -124,7 +124,21 @@ namespace IXVEVO.TALSALIA.Tests
                 Assert.Equal(new Point(60000, 61000), item.PointB());
             }
         }
+        [Fact]
+        public void TwoTouchesPairTheSteeperDiagonalByItsTrueSlope()
+        {
+            // touches and crossings on shallow lines: slopes 3/32 against about 0.53
+            EventItem shallow = new EventItem(Two(49000, 5000, 17000, 8000, Touching));
+            Assert.Equal(new Point(40476, 4130), shallow.Quad.P1);
+            Assert.Equal(new Point(25637, 12064), shallow.Quad.P3);
+
+            // touches and crossings on steep lines: inverse slopes 5/26 against about 0.66
+            EventItem steep = new EventItem(Two(7000, 32000, 2000, 58000, Touching));
+            Assert.Equal(new Point(1212, 35163), steep.Quad.P2);
+            Assert.Equal(new Point(10908, 49867), steep.Quad.P4);
+        }
     }
+
 
     public class ClientServiceTests
     {

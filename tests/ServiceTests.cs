@@ -2,6 +2,9 @@ extern alias service;
 
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Text;
+using IXVEVO.TALSALIA.MS.USER32;
 using IXVEVO.TALSALIA.TS.USR;
 using Xunit;
 using DeviceState = service::IXVEVO.TALSALIA.TS.FRM.DeviceState;
@@ -113,7 +116,31 @@ namespace IXVEVO.TALSALIA.Tests
             Assert.False(one.IsTouch);
             Assert.Equal(0, one.Touch1X);
         }
+        [Fact]
+        public void DeviceInterfaceBroadcastNameCoversTheWholePath()
+        {
+            // as Windows writes it: the fixed part, then the path and its terminator in UTF-16
+            const string path = @"\\?\hid#vid_0001&pid_0002#7&1a2b3c&0&0000#{4d1e55b2-f16f-11cf-88cb-001111000030}";
+            DBT.DEV_BROADCAST_DEVICEINTERFACE fixedPart = new DBT.DEV_BROADCAST_DEVICEINTERFACE();
+            byte[] name = Encoding.Unicode.GetBytes(path + "\0");
+            IntPtr broadcast = Marshal.AllocHGlobal(fixedPart.Offset() + name.Length);
+            try
+            {
+                Marshal.WriteInt32(broadcast, fixedPart.Offset() + name.Length);
+                Marshal.WriteInt32(broadcast, 4, (int)DBT.DBT_DEVTYP.DBT_DEVTYP_DEVICEINTERFACE);
+                Marshal.Copy(name, 0, broadcast + fixedPart.Offset(), name.Length);
+
+                DBT.DEV_BROADCAST_DEVICEINTERFACE received = (DBT.DEV_BROADCAST_DEVICEINTERFACE)Marshal.PtrToStructure(broadcast, typeof(DBT.DEV_BROADCAST_DEVICEINTERFACE));
+
+                Assert.StartsWith(path, Marshal.PtrToStringUni(broadcast + received.Offset(), received.Length()));
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(broadcast);
+            }
+        }
     }
+
 
     public class ServiceSettingsTests
     {

@@ -324,8 +324,8 @@ namespace IXVEVO.TALSALIA.TS
             WINUSER.ScreenToClient(hWnd, ref ptTemp1);
             WINUSER.ScreenToClient(hWnd, ref ptTemp2);
 
-            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X << 16 >> 16));
-            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X << 16 >> 16));
+            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
+            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
 
             WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONDOWN, (IntPtr)lPrarm, (IntPtr)rPrarm);
             WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONUP, (IntPtr)lPrarm, (IntPtr)rPrarm);
@@ -345,8 +345,8 @@ namespace IXVEVO.TALSALIA.TS
             WINUSER.ScreenToClient(hWnd, ref ptTemp1);
             WINUSER.ScreenToClient(hWnd, ref ptTemp2);
 
-            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X << 16 >> 16));
-            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X << 16 >> 16));
+            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
+            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
 
             this._lastWndTouchDown = hWnd;
             this._lastWndTouchDownPoint1 = ptTemp1;
@@ -370,19 +370,21 @@ namespace IXVEVO.TALSALIA.TS
             WINUSER.ScreenToClient(hWnd, ref ptTemp2);
 
 
-            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X << 16 >> 16));
-            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X << 16 >> 16));
+            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
+            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
 
 
             if (this._lastWndTouchDown.Handle != IntPtr.Zero)
             {
-                Int32 lPrarmTemp = (_lastWndTouchDownPoint1.Y << 16) + (_lastWndTouchDownPoint1.X << 16 >> 16);
-                Int32 rPrarmTemp = (_lastWndTouchDownPoint2.Y << 16) + (_lastWndTouchDownPoint2.X << 16 >> 16);
+                Int32 lPrarmTemp = (_lastWndTouchDownPoint1.Y << 16) + (_lastWndTouchDownPoint1.X & 0xFFFF);
+                Int32 rPrarmTemp = (_lastWndTouchDownPoint2.Y << 16) + (_lastWndTouchDownPoint2.X & 0xFFFF);
                 WINUSER.PostMessage(this._lastWndTouchDown, USR.Prop.RM_LBUTTONUP, (IntPtr)lPrarmTemp, (IntPtr)rPrarmTemp);
                 this._lastWndTouchDown = new HandleRef(null, IntPtr.Zero);
             }
-
-            WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONUP, (IntPtr)lPrarm, (IntPtr)rPrarm);
+            else
+            {
+                WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONUP, (IntPtr)lPrarm, (IntPtr)rPrarm);
+            }
         }
 
         private static void OnTwoMove(Touch touch)
@@ -400,8 +402,8 @@ namespace IXVEVO.TALSALIA.TS
             WINUSER.ScreenToClient(hWnd, ref ptTemp1);
             WINUSER.ScreenToClient(hWnd, ref ptTemp2);
 
-            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X << 16 >> 16));
-            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X << 16 >> 16));
+            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
+            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
             WINUSER.PostMessage(hWnd, USR.Prop.RM_MOUSEMOVE, (IntPtr)lPrarm, (IntPtr)rPrarm);
         }
 

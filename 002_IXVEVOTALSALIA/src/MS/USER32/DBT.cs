@@ -105,7 +105,7 @@ namespace IXVEVO.TALSALIA.MS.USER32
             }
             public Int32 Length()
             {
-                return ((int)this.dbch_size - Marshal.SizeOf(this))
+                return ((int)this.dbch_size - this.Offset())
                     / (2 / Marshal.SizeOf(typeof(char)));
             }
         }

@@ -570,7 +570,7 @@ namespace IXVEVO.TALSALIA.TS.NXT
             {
                 get
                 {
-                    if (IsTouch)
+                    if (IsTwoTouch)
                     {
                         if (BitConverter.IsLittleEndian)
                         {
@@ -594,7 +594,7 @@ namespace IXVEVO.TALSALIA.TS.NXT
             {
                 get
                 {
-                    if (IsTouch)
+                    if (IsTwoTouch)
                     {
                         if (BitConverter.IsLittleEndian)
                         {
@@ -618,7 +618,7 @@ namespace IXVEVO.TALSALIA.TS.NXT
             {
                 get
                 {
-                    if (IsTouch)
+                    if (IsTwoTouch)
                         return ScaledUshort((ushort)((_buffer[25] << 8) | _buffer[26]));
 
                     return 0;
@@ -629,7 +629,7 @@ namespace IXVEVO.TALSALIA.TS.NXT
             {
                 get
                 {
-                    if (IsTouch)
+                    if (IsTwoTouch)
                         return ScaledUshort((ushort)((_buffer[27] << 8) | _buffer[28]));
 
                     return 0;

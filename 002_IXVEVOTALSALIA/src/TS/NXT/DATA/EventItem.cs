@@ -200,7 +200,7 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
                         _quad.P3 = x12;
                     }
                 }
-                else if (Math.Abs(b.Y - a.Y) / Math.Abs(b.X - a.X) >= Math.Abs(x34.Y - x12.Y) / Math.Abs(x34.X - x12.X))
+                else if ((double)Math.Abs(b.Y - a.Y) / Math.Abs(b.X - a.X) >= (double)Math.Abs(x34.Y - x12.Y) / Math.Abs(x34.X - x12.X))
                 {
                     if (a.Y <= b.Y)
                     {
@@ -253,7 +253,7 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
                         _quad.P4 = x12;
                     }
                 }
-                else if (Math.Abs(b.X - a.X) / Math.Abs(b.Y - a.Y) >= Math.Abs(x34.X - x12.X) / Math.Abs(x34.Y - x12.Y))
+                else if ((double)Math.Abs(b.X - a.X) / Math.Abs(b.Y - a.Y) >= (double)Math.Abs(x34.X - x12.X) / Math.Abs(x34.Y - x12.Y))
                 {
                     if (a.X <= b.X)
                     {
