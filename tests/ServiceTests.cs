@@ -12,6 +12,7 @@ using DeviceStateType = service::IXVEVO.TALSALIA.TS.FRM.DeviceStateType;
 using Profile = service::IXVEVO.TALSALIA.TS.FRM.Profile;
 using ServiceConfig = service::IXVEVO.TALSALIA.TS.S.ServiceConfig;
 using DEVICE = service::IXVEVO.TALSALIA.TS.NXT.DEVICE;
+using PI = service::IXVEVO.TALSALIA.MS.HID.PI;
 
 namespace IXVEVO.TALSALIA.Tests
 {
@@ -139,7 +140,18 @@ namespace IXVEVO.TALSALIA.Tests
                 Marshal.FreeHGlobal(broadcast);
             }
         }
+        [Fact]
+        public void HidParserStructuresHaveTheNativeLayout()
+        {
+            // HIDP_DATA: DataIndex, Reserved, then RawValue or On at 4; eight bytes an entry
+            Assert.Equal(8, Marshal.SizeOf(typeof(PI.HIDP_DATA)));
+            Assert.Equal(new IntPtr(4), Marshal.OffsetOf(typeof(PI.HIDP_DATA), "RawValue"));
+            // the bit fields of a link collection node and of the modifier state share one word
+            Assert.Equal(16 + IntPtr.Size, Marshal.SizeOf(typeof(PI.HIDP_LINK_COLLECTION_NODE)));
+            Assert.Equal(4, Marshal.SizeOf(typeof(PI.HIDP_KEYBOARD_MODIFIER_STATE)));
+        }
     }
+
 
 
     public class ServiceSettingsTests

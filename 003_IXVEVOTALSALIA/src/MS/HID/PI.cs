@@ -18,51 +18,25 @@ namespace IXVEVO.TALSALIA.MS.HID
             public ushort NumberOfChildren; //number of child nodes in the LinkCollectionNodes array
             public ushort NextSibling; //index
             public ushort FirstChild; //index
-            public uint CollectionType;
-            public uint IsAlias;
-            public uint Reserved;
+            public uint BitField; //CollectionType : 8, IsAlias : 1, Reserved : 23
             public IntPtr UserContext;
 
             public void InitializeStructure()
             {
-                CollectionType = 0x08;
-                IsAlias = 0x01;
-                Reserved = 0x17;
+                BitField = 0x08 | (0x01 << 8) | (0x17 << 9);
             }
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 4)]
         public struct HIDP_KEYBOARD_MODIFIER_STATE
         {
-            private uint LeftControl_or_ul;
-            private uint LeftShift;
-            private uint LeftAlt;
-            private uint LeftGUI;
-            private uint RightControl;
-            private uint RightShift;
-            private uint RightAlt;
-            private uint RigthGUI;
-
-            private uint CapsLock;
-            private uint ScollLock;
-            private uint NumLock;
-
-            private uint Reserved;
+            // one bit each, from bit 0: LeftControl, LeftShift, LeftAlt, LeftGUI, RightControl,
+            // RightShift, RightAlt, RigthGUI, CapsLock, ScollLock, NumLock; then Reserved : 21
+            private uint ul;
 
             public void InitializeStructure()
             {
-                LeftControl_or_ul = 0x01;
-                LeftShift = 0x01;
-                LeftAlt = 0x01;
-                LeftGUI = 0x01;
-                RightControl = 0x01;
-                RightShift = 0x01;
-                RightAlt = 0x01;
-                RigthGUI = 0x01;
-                CapsLock = 0x01;
-                ScollLock = 0x01;
-                NumLock = 0x01;
-                Reserved = 0x15;
+                ul = 0x7FF | (0x15 << 11);
             }
         }
 
@@ -137,12 +111,12 @@ namespace IXVEVO.TALSALIA.MS.HID
         {
             [FieldOffset(0)]
             public ushort DataIndex; //associated with the usage value
-            [FieldOffset(4)]
+            [FieldOffset(2)]
             public ushort Reserved;
 
-            [FieldOffset(8)]
+            [FieldOffset(4)]
             public uint RawValue;
-            [FieldOffset(8)]
+            [FieldOffset(4)]
             [MarshalAs(UnmanagedType.I1)]
             public bool On;
         }
@@ -260,13 +234,13 @@ namespace IXVEVO.TALSALIA.MS.HID
             HIDP_LINK_COLLECTION_ROOT           = 0xFFFF
         }
 
-        public enum KEYBOARD_DIRECTION:ushort
+        public enum KEYBOARD_DIRECTION
         {
             HidP_Keyboard_Break = 0x0,
             HidP_Keyboard_Make = 0x1
         }
 
-        public enum REPORT_TYPE : ushort
+        public enum REPORT_TYPE
         {
             HidP_Input = 0x00,
             HidP_Output = 0x01,
@@ -284,9 +258,9 @@ namespace IXVEVO.TALSALIA.MS.HID
         /// <returns>HIP Status</returns>
         [DllImport("hid.dll")]
         public static extern int HidP_GetButtonCaps(REPORT_TYPE ReportType,
-                                        out HIDP_BUTTON_CAPS ButtonCaps,
+                                        [Out] HIDP_BUTTON_CAPS[] ButtonCaps,
                                         ref ushort ButtonCapsLength,
-                                        ref IntPtr PreparsedData);
+                                        IntPtr PreparsedData);
 
         /// <summary>
         /// Provides access to the Capabilities structure
@@ -300,16 +274,16 @@ namespace IXVEVO.TALSALIA.MS.HID
 
         [DllImport("hid.dll")]
         public static extern int HidP_GetData(REPORT_TYPE ReportType,
-                                            out HIDP_DATA DataList,
+                                            [Out] HIDP_DATA[] DataList,
                                             ref uint DataLength,
-                                            ref IntPtr PreparsedData,
+                                            IntPtr PreparsedData,
                                             ref byte Report,
                                             uint ReportLength);
 
         [DllImport("hid.dll")]
         public static extern int HidP_GetExtendedAttributes(REPORT_TYPE ReportType,
                                                             ushort DataIndex, 
-                                                            ref IntPtr PreparsedData,
+                                                            IntPtr PreparsedData,
                                                             out HIDP_EXTENDED_ATTRIBUTES Attributes,
                                                             ref uint LengthAttributes);
 
@@ -323,7 +297,7 @@ namespace IXVEVO.TALSALIA.MS.HID
         [DllImport("hid.dll")]
         public static extern int HidP_GetLinkCollectionNodes(out HIDP_LINK_COLLECTION_NODE LinkCollectionNodes,
                                                             ref uint LinkCollectionNodesLength,
-                                                            ref IntPtr PreparsedData);
+                                                            IntPtr PreparsedData);
 
         [DllImport("hid.dll")]
         public static extern int HidP_GetScaledUsageValue(REPORT_TYPE ReportType,
@@ -331,7 +305,7 @@ namespace IXVEVO.TALSALIA.MS.HID
                                             ushort LinkCollection,
                                             ushort Usage,
                                             out int UsageValue,
-                                            ref IntPtr PreparsedData,
+                                            IntPtr PreparsedData,
                                             ref byte Report,
                                             uint ReportLength);
 
@@ -340,18 +314,18 @@ namespace IXVEVO.TALSALIA.MS.HID
                                             ushort UsagePage,
                                             ushort LinkCollection,
                                             ushort Usage,
-                                            out HIDP_BUTTON_CAPS ButtonCaps,
+                                            [Out] HIDP_BUTTON_CAPS[] ButtonCaps,
                                             ref ushort ButtonCapsLength,
-                                            ref IntPtr PreparsedData);
+                                            IntPtr PreparsedData);
 
         [DllImport("hid.dll")]
         public static extern int HidP_GetSpecificValueCaps(REPORT_TYPE ReportType,
                                             ushort UsagePage,
                                             ushort LinkCollection,
                                             ushort Usage,
-                                            out HIDP_VALUE_CAPS ValueCaps,
+                                            [Out] HIDP_VALUE_CAPS[] ValueCaps,
                                             ref ushort ValueCapsLength,
-                                            ref IntPtr PreparsedData);
+                                            IntPtr PreparsedData);
 
         [DllImport("hid.dll")]
         public static extern int HidP_GetUsageValue(REPORT_TYPE ReportType,
@@ -359,7 +333,7 @@ namespace IXVEVO.TALSALIA.MS.HID
                                             ushort LinkCollection,
                                             ushort Usage,
                                             out uint UsageValue,
-                                            ref IntPtr PreparsedData,
+                                            IntPtr PreparsedData,
                                             ref byte Report,
                                             uint ReportLength);
         [DllImport("hid.dll")]
@@ -369,7 +343,7 @@ namespace IXVEVO.TALSALIA.MS.HID
                                             ushort Usage,
                                             out byte UsageValue,
                                             ushort UsageValueByteLength,
-                                            ref IntPtr PreparsedData,
+                                            IntPtr PreparsedData,
                                             ref byte Report,
                                             uint ReportLength);
 
@@ -379,7 +353,7 @@ namespace IXVEVO.TALSALIA.MS.HID
                                             ushort LinkCollection,
                                             out ushort UsageList,
                                             ref uint UsageLength,
-                                            ref IntPtr PreparsedData,
+                                            IntPtr PreparsedData,
                                             ref byte Report,
                                             uint ReportLength);
 
@@ -393,37 +367,37 @@ namespace IXVEVO.TALSALIA.MS.HID
                                              ushort LinkCollection,
                                              out USAGE_AND_PAGE ButtonList,
                                              ref uint UsageLength,
-                                             ref IntPtr PreparsedData,
+                                             IntPtr PreparsedData,
                                              ref byte Report,
                                              uint ReportLength);
 
         [DllImport("hid.dll")]
         public static extern int HidP_GetValueCaps(REPORT_TYPE ReportType,
-                                            out HIDP_VALUE_CAPS ValueCaps,
+                                            [Out] HIDP_VALUE_CAPS[] ValueCaps,
                                             ref ushort ValueCapsLength,
-                                            ref IntPtr PreparsedData);
+                                            IntPtr PreparsedData);
 
         [DllImport("hid.dll")]
         public static extern int HidP_InitializeReportForID(REPORT_TYPE ReportType,
                                                             byte ReportID,
-                                                            ref IntPtr PreparsedData,
+                                                            IntPtr PreparsedData,
                                                             ref byte Report,
                                                             uint ReportLength);
 
         [DllImport("hid.dll")]
         public static extern uint HidP_MaxDataListLength(REPORT_TYPE ReportType,
-                                            ref IntPtr PreparsedData);
+                                            IntPtr PreparsedData);
 
         [DllImport("hid.dll")]
         public static extern uint HidP_MaxUsageListLength(REPORT_TYPE ReportType,
                                             ushort UsagePage,
-                                            ref IntPtr PreparsedData);
+                                            IntPtr PreparsedData);
 
         [DllImport("hid.dll")]
         public static extern int HidP_SetData(REPORT_TYPE ReportType,
-                                            ref HIDP_DATA DataList,
+                                            [In] HIDP_DATA[] DataList,
                                             ref uint DataLength,
-                                            ref IntPtr PreparsedData,
+                                            IntPtr PreparsedData,
                                             ref byte Report,
                                             uint ReportLength);
 
@@ -433,7 +407,7 @@ namespace IXVEVO.TALSALIA.MS.HID
                                            ushort LinkCollection,
                                            ushort Usage,
                                            int UsageValue,
-                                           ref IntPtr PreparsedData,
+                                           IntPtr PreparsedData,
                                            ref byte Report,
                                            uint ReportLength);
 
@@ -443,7 +417,7 @@ namespace IXVEVO.TALSALIA.MS.HID
                                             ushort LinkCollection,
                                             ushort Usage,
                                             uint UsageValue,
-                                            ref IntPtr PreparsedData,
+                                            IntPtr PreparsedData,
                                             ref byte Report,
                                             uint ReportLength);
 
@@ -454,7 +428,7 @@ namespace IXVEVO.TALSALIA.MS.HID
                                             ushort Usage,
                                             ref byte UsageValue,
                                             ushort UsageValueByteLength,
-                                            ref IntPtr PreparsedData,
+                                            IntPtr PreparsedData,
                                             ref byte Report,
                                             uint ReportLength);
         [DllImport("hid.dll")]
@@ -463,7 +437,7 @@ namespace IXVEVO.TALSALIA.MS.HID
                                             ushort LinkCollection,
                                             ref ushort UsageList,
                                             ref uint UsageLength,
-                                            ref IntPtr PreparsedData,
+                                            IntPtr PreparsedData,
                                             ref byte Report,
                                             uint ReportLength);
 
@@ -476,15 +450,15 @@ namespace IXVEVO.TALSALIA.MS.HID
                                             uint UsageListLength, 
                                             KEYBOARD_DIRECTION KeyAction,  
                                             ref HIDP_KEYBOARD_MODIFIER_STATE ModifierState, 
-                                            ref IntPtr InsertCodesProcedure, 
-                                            ref IntPtr InsertCodesContext);
+                                            IntPtr InsertCodesProcedure, 
+                                            IntPtr InsertCodesContext);
         [DllImport("hid.dll")]
         public static extern int HidP_UnsetUsages(REPORT_TYPE ReportType,
                                             ushort UsagePage,
                                             ushort LinkCollection,
                                             ref ushort UsageList,
                                             ref uint UsageLength,
-                                            ref IntPtr PreparsedData,
+                                            IntPtr PreparsedData,
                                             ref byte Report,
                                             uint ReportLength);
 

@@ -154,7 +154,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
         /// Report mode saved while the elevation prompt is shown, so it can be restored afterwards;
         /// 0xff means no mode is saved.
         /// </summary>
-        private static byte _currentMode;
+        private static byte _currentMode = 0xff;
         private bool _bRequestedRestore;
         /// <summary>
         /// Set when the device reports a value that differs from the cached one. It is cleared when
@@ -904,7 +904,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
 
         /// <summary>
         /// Reacts to session, power and elevation-prompt events. At logon and when the prompt
-        /// closes, it starts the proxy and allows profile sending. At logoff it drops all clients.
+        /// closes, it writes back a mode saved while the prompt was up, starts the proxy and
+        /// allows profile sending. At logoff it drops all clients.
         /// On suspend, and while the prompt is up, sending is stopped. On resume, the device's mode
         /// is requested again.
         /// </summary>
@@ -913,7 +914,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
             switch (eventId)
             {
                 case SPECIALEVENT.SESSION_LOGON:
-                    if (_currentMode != (byte)0xff && eventId == SPECIALEVENT.SESSION_UAC_OFF)
+                    if (_currentMode != (byte)0xff)
                     {
                         _desiredstate.mode = (CMN_DEFS.PACKET_DATA.REPORT.MODE)_currentMode;
                         _currentMode = 0xff;
@@ -927,13 +928,17 @@ namespace IXVEVO.TALSALIA.TS.FRM
 
                     break;
                 case SPECIALEVENT.SESSION_LOGOFF:
-                    if (this._clients.Count > 0)
+                    // Under the lock that senders hold while they walk the list.
+                    lock (this._clients)
                     {
-                        // Removal runs over a copied array, because removing from an ArrayList
-                        // while enumerating it throws.
-                        foreach (Guid clientGuid in this._clients.ToArray())
+                        if (this._clients.Count > 0)
                         {
-                            this._clients.Remove(clientGuid);
+                            // Removal runs over a copied array, because removing from an ArrayList
+                            // while enumerating it throws.
+                            foreach (Guid clientGuid in this._clients.ToArray())
+                            {
+                                this._clients.Remove(clientGuid);
+                            }
                         }
                     }
                     break;
@@ -943,7 +948,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
                 case SPECIALEVENT.SESSION_UAC_ON:
                     _currentMode = (byte)0xff;
                     // Only HID or MOUSE mode is saved. The device is switched to NEUTRAL and the
-                    // mode restored in the SESSION_UAC_OFF case; in any other mode _currentMode
+                    // mode restored in the SESSION_UAC_OFF case, or at the next logon; in any other mode _currentMode
                     // stays 0xff and nothing is restored later.
                     if (_currentstate.mode == CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_DIGITIZER_MTOUCH || _currentstate.mode == CMN_DEFS.PACKET_DATA.REPORT.MODE.PACKET_REPORT_MODE_MOUSE)
                     {

@@ -12,6 +12,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
 		private string _procName;
 
 		private int consentProcId = 0;
+		// false between Stop and Start, so neither a running tick nor an exit restarts the timer
+		private bool _running = false;
 
 		public double InterVal
 		{
@@ -87,11 +89,10 @@ namespace IXVEVO.TALSALIA.TS.FRM
 
 						try
 						{
-							using ( Process p = Process.GetProcessById( pid ) )
-							{
-								p.EnableRaisingEvents = true;
-								p.Exited += new EventHandler( proc_Exited );
-							}
+							// kept until proc_Exited disposes it, so its exit is still watched
+							Process p = Process.GetProcessById( pid );
+							p.EnableRaisingEvents = true;
+							p.Exited += new EventHandler( proc_Exited );
 						}
 						catch ( Exception )
 						{
@@ -109,7 +110,10 @@ namespace IXVEVO.TALSALIA.TS.FRM
 					}
 				}
 			}
-			_timer.Enabled = true;
+			lock ( _timer )
+			{
+				_timer.Enabled = _running;
+			}
         }
 
 		private void proc_Exited( object sender, EventArgs e )
@@ -120,27 +124,39 @@ namespace IXVEVO.TALSALIA.TS.FRM
 			if ( p != null )
 			{	
 				p.Exited -= new EventHandler( proc_Exited );
+				int procId = p.Id;
 				p.Dispose ();
 				
 				if ( Notify != null )
 				{	
-					Notify( false, p.Id );
+					Notify( false, procId );
 				}
 			}
-			if ( !_timer.Enabled )
+			lock ( _timer )
 			{
-				_timer.Enabled = true;
+				if ( !_timer.Enabled && _running )
+				{
+					_timer.Enabled = true;
+				}
 			}
 		}
 
 		internal void Stop ()
 		{
-			_timer.Enabled = false;
+			lock ( _timer )
+			{
+				_running = false;
+				_timer.Enabled = false;
+			}
 		}
 
 		internal void Start ()
 		{
-			_timer.Enabled = true;
+			lock ( _timer )
+			{
+				_running = true;
+				_timer.Enabled = true;
+			}
 		}
 
 	}

@@ -722,7 +722,7 @@ namespace IXVEVO.TALSALIA.TS.NXT
 			public int Touch2X
 			{   get
 				{   
-					if ( IsTouch )
+					if ( IsTwoTouch )
 					{   
                         if (BitConverter.IsLittleEndian == false)
 						{	
@@ -746,7 +746,7 @@ namespace IXVEVO.TALSALIA.TS.NXT
 			{
 				get
 				{   
-					if ( IsTouch )
+					if ( IsTwoTouch )
 					{
                         if ( BitConverter.IsLittleEndian == false )
 						{	
@@ -770,7 +770,7 @@ namespace IXVEVO.TALSALIA.TS.NXT
 			{
 				get
 				{
-					if ( IsTouch )
+					if ( IsTwoTouch )
 					{
 						ushort width;
 						width = _buffer[25];
@@ -790,7 +790,7 @@ namespace IXVEVO.TALSALIA.TS.NXT
 			{
 				get
 				{
-					if ( IsTouch )
+					if ( IsTwoTouch )
 					{
 						ushort height;
 						height = _buffer[27];

@@ -115,6 +115,8 @@ namespace IXVEVO.TALSALIA.TS.S
             try
             {
                 System.Threading.Thread p = new System.Threading.Thread(new System.Threading.ThreadStart(Starting));
+                // [STAThread] holds only on an entry point; the form's thread is made STA here
+                p.SetApartmentState(System.Threading.ApartmentState.STA);
 			    p.Start();
             }
             catch
