@@ -64,6 +64,29 @@ namespace IXVEVO.TALSALIA.Tests
         }
 
         [Fact]
+        public void CalibrationCancelledMidwayLeavesNothingForTheNext()
+        {
+            using (MainWindow window = new MainWindow(null))
+            {
+                TSSettingPresenter presenter = new TSSettingPresenter(window);
+                presenter.NumberOfPoints = 4;
+                presenter.SetInitialTouchInfo(new Size(1200, 800), new Size(40, 40));
+                presenter.SetCalibrationInputs(new Point(1, 1));
+                presenter.SetCalibrationInputs(new Point(2, 2));
+                presenter.CalibrationStatusChange(CalibrationStatus.CANCELLED);
+
+                presenter.SetInitialTouchInfo(new Size(1200, 800), new Size(40, 40));
+                presenter.CalibrationStatusChange(CalibrationStatus.STARTED);
+                for (int i = 1; i <= 4; i++)
+                {
+                    presenter.SetCalibrationInputs(new Point(10 * i, 10 * i));
+                }
+
+                Assert.Equal(new ulong[] { 10, 20, 30, 40 }, Field<TouchData>(presenter, "_touchData").UserInputs.Xs);
+            }
+        }
+
+        [Fact]
         public void OffsetFitFindsTheLineThroughTheTouches()
         {
             using (MainWindow window = new MainWindow(null))
@@ -113,10 +136,10 @@ namespace IXVEVO.TALSALIA.Tests
                 Assert.Equal("2", window.TouchScreenModel);
                 Assert.Equal("305419896", window.Serial);
                 Assert.Equal("1.2", window.FwVersion);
-                // each value in steps of its trackbar: 20 steps over the setting's range
+                // each value in steps of its trackbar, from the setting's minimum: 20 steps over its range
                 Assert.Equal(5, Field<TrackBar>(window, "BuzzerDurationTB").Value);
                 Assert.Equal(3, Field<TrackBar>(window, "BuzzerToneTB").Value);
-                Assert.Equal(2, Field<TrackBar>(window, "DoubleClickSpeedTB").Value);
+                Assert.Equal(1, Field<TrackBar>(window, "DoubleClickSpeedTB").Value); // (20 - 1) / 12.7
                 Assert.Equal(10, Field<TrackBar>(window, "DoubleClickAreaTB").Value);
                 Assert.Equal(8, Field<TrackBar>(window, "RightClickHoldTimeTB").Value);
                 Assert.True(Field<RadioButton>(window, "DisableTSRB").Checked);
@@ -135,9 +158,13 @@ namespace IXVEVO.TALSALIA.Tests
                 Assert.Equal(21, Field<TrackBar>(window, "BuzzerDurationTB").Value);
                 Assert.True(Field<RadioButton>(window, "BuzzerEnableRB").Checked);
 
-                // what the controls set goes back as the pocket's requested value
+                // a step keeps its fraction, so the setting's maximum is the trackbar's last step
+                pocket(Setting(PKTID.BUZZERTONE, 1, 255, 255));
+                Assert.Equal(20, Field<TrackBar>(window, "BuzzerToneTB").Value);
+
+                // what the controls set goes back as the pocket's requested value: 1 + 10 * 12.7
                 presenter.ChangeTouchScreenSettings(PKTID.BUZZERTONE, 10);
-                Assert.Equal(120, ipc.GetPocket((byte)PKTID.BUZZERTONE).RequestValue);
+                Assert.Equal(128, ipc.GetPocket((byte)PKTID.BUZZERTONE).RequestValue);
                 pocket(Setting(PKTID.CALIBRATION, 0, 1, 0));
                 presenter.ChangeTouchScreenSettings(PKTID.CALIBRATION, CMN_DEFS.PACKET_DATA.CALIBRATION.COMMAND.PACKET_DATA_CALIB_START);
                 Assert.Equal(1, ipc.GetPocket((byte)PKTID.CALIBRATION).RequestValue);
@@ -155,9 +182,14 @@ namespace IXVEVO.TALSALIA.Tests
                 MethodInfo click = type.GetMethod("OnClick", Any);
                 Action clickOnce = () => click.Invoke(button, new object[] { EventArgs.Empty });
 
-                // DoubleClickTime counts tens of milliseconds
-                type.GetProperty("DoubleClickTime").SetValue(button, 50);
+                // by default the system's double-click time: clicks further apart are two single clicks
                 clickOnce();
+                Thread.Sleep(SystemInformation.DoubleClickTime + 200);
+                clickOnce();
+                Assert.Equal(0, fired);
+
+                // DoubleClickTime counts tens of milliseconds: the click pending from above pairs at once
+                type.GetProperty("DoubleClickTime").SetValue(button, 50);
                 clickOnce();
                 Assert.Equal(1, fired);
                 clickOnce(); // a third click starts a new pair

@@ -153,6 +153,10 @@ namespace TSSettingApp
 			{
 				components.Dispose();
 			}
+			if (disposing)
+			{
+				_tapImg.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 

@@ -219,6 +219,10 @@ namespace TSSettingApp
             if (status == CalibrationStatus.COMPLETED)
             {
                 SendOffset();
+            }
+            if (status != CalibrationStatus.STARTED)
+            {
+                // completed or cancelled: the next calibration stores its touches from the start
                 _touchData = null;
                 TouchData.Index = 0;
             }
@@ -342,7 +346,7 @@ namespace TSSettingApp
                         break;
                         // Buzzer Tone
                     case PKTID.BUZZERTONE:                    
-                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.BuzzerToneFactor));
+                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.BuzzerToneFactor) + _initial.BuzzerTone.MinimumValue);
                         if (result <= _initial.BuzzerTone.MinimumValue)
                         {
                             result = _initial.BuzzerTone.MinimumValue;
@@ -365,7 +369,7 @@ namespace TSSettingApp
                         break;
                         // Double Click Time                        
                     case PKTID.DOUBLECLICK:                      
-                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.DoubleClickTimeFactor));
+                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.DoubleClickTimeFactor) + _initial.DoubleClickTime.MinimumValue);
                         if (result <= _initial.DoubleClickTime.MinimumValue)
                         {
                             result = _initial.DoubleClickTime.MinimumValue;
@@ -378,7 +382,7 @@ namespace TSSettingApp
                         break;
                         // Drag Threshold
                     case PKTID.DRAGTHRESHOLD:
-                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.DragThresholdFactor));
+                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.DragThresholdFactor) + _initial.DragThreshold.MinimumValue);
                         if (result <= _initial.DragThreshold.MinimumValue)
                         {
                             result = _initial.DragThreshold.MinimumValue;
@@ -405,7 +409,7 @@ namespace TSSettingApp
                         break;
                         // Right Click Delay
                     case PKTID.RIGHTCLICK:
-                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.RightClickDelayFactor));
+                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.RightClickDelayFactor) + _initial.RightClickDelay.MinimumValue);
                         if (result <= _initial.RightClickDelay.MinimumValue)
                         {
                             result = _initial.RightClickDelay.MinimumValue;
@@ -615,7 +619,7 @@ namespace TSSettingApp
                             if (!_initial.buzzertimevalid)
                             {
                                 _initial.BuzzerTime = pocket;
-                                _initial.BuzzerTimeFactor = (ushort)Math.Round((decimal)pocket.MaximumValue / (decimal)_view.GetTrackBarUnitNumber((int)packetId), 2);
+                                _initial.BuzzerTimeFactor = Math.Round((decimal)pocket.MaximumValue / (decimal)_view.GetTrackBarUnitNumber((int)packetId), 2);
                             }
                             _current.BuzzerTime = pocket;
 
@@ -642,11 +646,11 @@ namespace TSSettingApp
                             if (!_initial.buzzertonevalid)
                             {
                                 _initial.BuzzerTone = pocket;
-                                _initial.BuzzerToneFactor = (ushort)Math.Round((decimal)(pocket.MaximumValue - pocket.MinimumValue) / (decimal)_view.GetTrackBarUnitNumber((int)packetId), 2);
+                                _initial.BuzzerToneFactor = Math.Round((decimal)(pocket.MaximumValue - pocket.MinimumValue) / (decimal)_view.GetTrackBarUnitNumber((int)packetId), 2);
                             }
                             _current.BuzzerTone = pocket;
 
-                            value = (int)Math.Round((decimal)pocket.CurrentValue / (decimal)_initial.BuzzerToneFactor);
+                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.BuzzerTone.MinimumValue) / (decimal)_initial.BuzzerToneFactor);
                             _view.Update(value, (int)packetId);
                             break;
                         case PKTID.USR_PKT_LBUTTON_THRESHOLD:
@@ -659,22 +663,22 @@ namespace TSSettingApp
                             if (!_initial.doubleclickvalid)
                             {
                                 _initial.DoubleClickTime = pocket;
-                                _initial.DoubleClickTimeFactor = (ushort)Math.Round((decimal)(pocket.MaximumValue - pocket.MinimumValue) / (decimal)_view.GetTrackBarUnitNumber((int)packetId), 2);
+                                _initial.DoubleClickTimeFactor = Math.Round((decimal)(pocket.MaximumValue - pocket.MinimumValue) / (decimal)_view.GetTrackBarUnitNumber((int)packetId), 2);
                             }
                             _current.DoubleClickTime = pocket;
 
-                            value = (int)Math.Round((decimal)pocket.CurrentValue / (decimal)_initial.DoubleClickTimeFactor);
+                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.DoubleClickTime.MinimumValue) / (decimal)_initial.DoubleClickTimeFactor);
                             _view.Update(value, (int)packetId);
                             break;
                         case PKTID.DRAGTHRESHOLD:
                             if (!_initial.dragthresholdvalid)
                             {
                                 _initial.DragThreshold = pocket;
-                                _initial.DragThresholdFactor = (ushort)Math.Round((decimal)(pocket.MaximumValue - pocket.MinimumValue) / (decimal)_view.GetTrackBarUnitNumber((int)packetId), 2);
+                                _initial.DragThresholdFactor = Math.Round((decimal)(pocket.MaximumValue - pocket.MinimumValue) / (decimal)_view.GetTrackBarUnitNumber((int)packetId), 2);
                             }
                             _current.DragThreshold = pocket;
 
-                            value = (int)Math.Round((decimal)pocket.CurrentValue / (decimal)_initial.DragThresholdFactor);
+                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.DragThreshold.MinimumValue) / (decimal)_initial.DragThresholdFactor);
                             _view.Update(value, (int)packetId);
                             break;
                         case PKTID.REPORTMODE:
@@ -705,11 +709,11 @@ namespace TSSettingApp
                             if (!_initial.rightclickdelayvalid)
                             {
                                 _initial.RightClickDelay = pocket;
-                                _initial.RightClickDelayFactor = (ushort)Math.Round((decimal)(pocket.MaximumValue - pocket.MinimumValue) / (decimal)_view.GetTrackBarUnitNumber((int)packetId), 2);
+                                _initial.RightClickDelayFactor = Math.Round((decimal)(pocket.MaximumValue - pocket.MinimumValue) / (decimal)_view.GetTrackBarUnitNumber((int)packetId), 2);
                             }
                             _current.RightClickDelay = pocket;
 
-                            value = (int)Math.Round((decimal)pocket.CurrentValue / (decimal)_initial.RightClickDelayFactor);
+                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.RightClickDelay.MinimumValue) / (decimal)_initial.RightClickDelayFactor);
                             _view.Update(value, (int)packetId);
                             break;
                     }

@@ -16,7 +16,7 @@ namespace TSSettingApp
 		/// Tick count of the pending first click; zero means no click is waiting for a partner.
 		/// </summary>
 		private int lastTickCount = 0;
-		private int doubleClickTime = SystemInformation.DoubleClickTime;
+		private int doubleClickTime = SystemInformation.DoubleClickTime / 10; // in tens of milliseconds, as OnClick compares it
 		private EventHandler doubleClickEvent;
 
 		//Public properties
@@ -103,7 +103,7 @@ namespace TSSettingApp
 			//Capture the tick count when the click event is raised
 			int tickCount = Environment.TickCount;
 			int diffTime = 0;
-			if (lastTickCount > 0)
+			if (lastTickCount != 0)
 			{
 				// TickCount is in milliseconds, so dividing by 10 compares against DoubleClickTime
 				// in tens of milliseconds: with DoubleClickTime 50, clicks 300 ms apart give 30

@@ -25,23 +25,23 @@ namespace TSSettingApp
 		private Pocket _mode = null;
 
 		private bool _buzzertonevalid = false;
-		private ushort _buzzerToneFactor;
+		private decimal _buzzerToneFactor;
 		private Pocket _buzzerTone = null;
 
 		private bool _buzzertimevalid = false;
-		private ushort _buzzerTimeFactor;
+		private decimal _buzzerTimeFactor;
 		private Pocket _buzzerTime = null;
 
 		private bool _rightclickdelayvalid = false;
-		private ushort _rightClickDelayFactor;
+		private decimal _rightClickDelayFactor;
 		private Pocket _rightClickDelay = null;
 
 		private bool _doubleclickvalid = false;
-		private ushort _doubleClickTimeFactor;
+		private decimal _doubleClickTimeFactor;
 		private Pocket _doubleClickTime = null;
 
 		private bool _dragthresholdvalid = false;
-		private ushort _dragThresholdFactor;
+		private decimal _dragThresholdFactor;
 		private Pocket _dragThreshold = null;
 
 		#region public Properties
@@ -207,7 +207,7 @@ namespace TSSettingApp
 		/// The factor is kept apart from the Pocket: setting it leaves buzzertonevalid unchanged,
 		/// and a Pocket assignment leaves the factor as it was.
 		/// </summary>
-		public ushort BuzzerToneFactor
+		public decimal BuzzerToneFactor
 		{
 			get { return _buzzerToneFactor; }
 			set { _buzzerToneFactor = value; }
@@ -233,7 +233,7 @@ namespace TSSettingApp
 				}
 			}
 		}
-		public ushort BuzzerTimeFactor
+		public decimal BuzzerTimeFactor
 		{
 			get { return _buzzerTimeFactor; }
 			set { _buzzerTimeFactor = value; }
@@ -258,7 +258,7 @@ namespace TSSettingApp
 				}
 			}
 		}
-		public ushort RightClickDelayFactor
+		public decimal RightClickDelayFactor
 		{
 			get { return _rightClickDelayFactor; }
 			set { _rightClickDelayFactor = value; }
@@ -284,7 +284,7 @@ namespace TSSettingApp
 				}
 			}
 		}
-		public ushort DoubleClickTimeFactor
+		public decimal DoubleClickTimeFactor
 		{
 			get { return _doubleClickTimeFactor; }
 			set { _doubleClickTimeFactor = value; }
@@ -309,7 +309,7 @@ namespace TSSettingApp
 				}
 			}
 		}
-		public ushort DragThresholdFactor
+		public decimal DragThresholdFactor
 		{
 			get { return _dragThresholdFactor; }
 			set { _dragThresholdFactor = value; }
