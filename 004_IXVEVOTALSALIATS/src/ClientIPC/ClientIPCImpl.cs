@@ -186,10 +186,8 @@ namespace IXVEVO.TALSALIA.TS.ClientIPC
                     ///set its on key/value pair to new value
                     pkt.RequestValue = newValue;
 
-                    this.Transmit<Pocket>(USRCMD.SETVALUE, pkt);
-
                     ///send same packet to @HPTSAdmin
-                    bChanged = true;
+                    bChanged = this.Transmit<Pocket>(USRCMD.SETVALUE, pkt);
                 }
             }
 

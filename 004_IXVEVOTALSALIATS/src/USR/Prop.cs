@@ -64,8 +64,11 @@ namespace IXVEVO.TALSALIA.TS.USR
         {
             try
             {
-                WindowsIdentity id = WindowsIdentity.GetCurrent();
-                string sessionid_userstring = Process.GetCurrentProcess().SessionId.ToString() + id.User.ToString();
+                string sessionid_userstring;
+                using (WindowsIdentity id = WindowsIdentity.GetCurrent())
+                {
+                    sessionid_userstring = Process.GetCurrentProcess().SessionId.ToString() + id.User.ToString();
+                }
                 sessionid_userstring = sessionid_userstring.Replace("-", "").Replace("S", "").Replace("{", "").Replace("}", "");                
                 while (sessionid_userstring.Length < 32) sessionid_userstring += "0"; //always 32 is required by GUID.
                 char[] chars = sessionid_userstring.Substring(0, 32).ToCharArray();
