@@ -62,23 +62,23 @@ namespace IXVEVO.TALSALIA.TS
 
         internal bool Init(Transaction.SendDelegate sendDelegate)
         {
-            System.Guid CagaiGUID = new System.Guid(SRV.Prop.adminportname);
-            string uri = "15e4b58c-32ee-4a59-9b4b-6cf454172b53.soap";
+            System.Guid adminGuid = new System.Guid(SRV.Prop.adminportname);
+            string uri = SRV.Prop.adminObjectUri;
             this._events = new NXT.DATA.EventCollector(4, new Size(8, 8), TimeSpan.FromMilliseconds(500));
 
             this._pollTimer = new System.Windows.Forms.Timer();
             this._pollTimer.Interval = 5000;
             this._pollTimer.Tick += new EventHandler(this._pollTimer_Tick);
 
-            if (this.CreateLocal(CagaiGUID, uri))
+            if (this.CreateLocal(adminGuid, uri))
             {
                 if (null != sendDelegate)
                 {
                     this.OnRemoteMessage += sendDelegate;
                 }
 
-                System.Guid remote = new System.Guid("cec990df-96c9-46aa-a46b-c00f5c941525");
-                if (null != this.ConnectRemote(remote, "9a88e759-adc6-41d4-b43f-17fbaec17d6e.soap"))
+                System.Guid remote = new System.Guid(SRV.Prop.serverPortName);
+                if (null != this.ConnectRemote(remote, SRV.Prop.serverObjectUri))
                 {
                     this.PollConn();
                     return true;
@@ -86,7 +86,7 @@ namespace IXVEVO.TALSALIA.TS
             }
             return false;
         }
-        internal void Unint()
+        internal void Uninit()
         {
             if (this._pollTimer.Enabled)
             {
@@ -98,8 +98,8 @@ namespace IXVEVO.TALSALIA.TS
 
         private void _pollTimer_Tick(object sender, EventArgs e)
         {
-            System.Guid remote = new System.Guid("cec990df-96c9-46aa-a46b-c00f5c941525");
-            if (null != this.ConnectRemote(remote, "9a88e759-adc6-41d4-b43f-17fbaec17d6e.soap"))
+            System.Guid remote = new System.Guid(SRV.Prop.serverPortName);
+            if (null != this.ConnectRemote(remote, SRV.Prop.serverObjectUri))
             {
                 if (this.PingServer())
                 {
@@ -118,10 +118,10 @@ namespace IXVEVO.TALSALIA.TS
             SRV.MultisInfo multi = Utility.ConvertToObject<SRV.MultisInfo>(message);
             if (null != multi)
             {
-                if (multi.typeguid.Equals(new Guid("19ab93f2-d7ca-4a97-be45-635a8362842f")))
+                if (multi.typeguid.Equals(new Guid(SRV.Prop.multisinfoguidstring)))
                 {
                     this._lastinput = multi;
-                    this.ProcessLastInput3(curMode);
+                    this.ProcessLastInput(curMode);
                     return true;
                 }
             }
@@ -134,7 +134,7 @@ namespace IXVEVO.TALSALIA.TS
             get { return _offset; }
             set { _offset = value; }
         }
-        private void ProcessLastInput3(ushort curMode)
+        private void ProcessLastInput(ushort curMode)
         {
             Touch touch = this.ApplyCalibration(this._events.CheckInput(this._lastinput));
             if (null != touch)
@@ -324,11 +324,11 @@ namespace IXVEVO.TALSALIA.TS
             WINUSER.ScreenToClient(hWnd, ref ptTemp1);
             WINUSER.ScreenToClient(hWnd, ref ptTemp2);
 
-            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
-            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
+            Int32 lParam = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
+            Int32 rParam = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
 
-            WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONDOWN, (IntPtr)lPrarm, (IntPtr)rPrarm);
-            WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONUP, (IntPtr)lPrarm, (IntPtr)rPrarm);
+            WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONDOWN, (IntPtr)lParam, (IntPtr)rParam);
+            WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONUP, (IntPtr)lParam, (IntPtr)rParam);
         }
         private void OnTwoDown(Touch touch)
         {
@@ -345,13 +345,13 @@ namespace IXVEVO.TALSALIA.TS
             WINUSER.ScreenToClient(hWnd, ref ptTemp1);
             WINUSER.ScreenToClient(hWnd, ref ptTemp2);
 
-            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
-            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
+            Int32 lParam = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
+            Int32 rParam = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
 
             this._lastWndTouchDown = hWnd;
             this._lastWndTouchDownPoint1 = ptTemp1;
             this._lastWndTouchDownPoint2 = ptTemp2;
-            WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONDOWN, (IntPtr)lPrarm, (IntPtr)rPrarm);
+            WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONDOWN, (IntPtr)lParam, (IntPtr)rParam);
         }
 
         private void OnTwoUp(Touch touch)
@@ -370,20 +370,20 @@ namespace IXVEVO.TALSALIA.TS
             WINUSER.ScreenToClient(hWnd, ref ptTemp2);
 
 
-            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
-            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
+            Int32 lParam = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
+            Int32 rParam = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
 
 
             if (this._lastWndTouchDown.Handle != IntPtr.Zero)
             {
-                Int32 lPrarmTemp = (_lastWndTouchDownPoint1.Y << 16) + (_lastWndTouchDownPoint1.X & 0xFFFF);
-                Int32 rPrarmTemp = (_lastWndTouchDownPoint2.Y << 16) + (_lastWndTouchDownPoint2.X & 0xFFFF);
-                WINUSER.PostMessage(this._lastWndTouchDown, USR.Prop.RM_LBUTTONUP, (IntPtr)lPrarmTemp, (IntPtr)rPrarmTemp);
+                Int32 lParamTemp = (_lastWndTouchDownPoint1.Y << 16) + (_lastWndTouchDownPoint1.X & 0xFFFF);
+                Int32 rParamTemp = (_lastWndTouchDownPoint2.Y << 16) + (_lastWndTouchDownPoint2.X & 0xFFFF);
+                WINUSER.PostMessage(this._lastWndTouchDown, USR.Prop.RM_LBUTTONUP, (IntPtr)lParamTemp, (IntPtr)rParamTemp);
                 this._lastWndTouchDown = new HandleRef(null, IntPtr.Zero);
             }
             else
             {
-                WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONUP, (IntPtr)lPrarm, (IntPtr)rPrarm);
+                WINUSER.PostMessage(hWnd, USR.Prop.RM_LBUTTONUP, (IntPtr)lParam, (IntPtr)rParam);
             }
         }
 
@@ -402,9 +402,9 @@ namespace IXVEVO.TALSALIA.TS
             WINUSER.ScreenToClient(hWnd, ref ptTemp1);
             WINUSER.ScreenToClient(hWnd, ref ptTemp2);
 
-            Int32 lPrarm = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
-            Int32 rPrarm = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
-            WINUSER.PostMessage(hWnd, USR.Prop.RM_MOUSEMOVE, (IntPtr)lPrarm, (IntPtr)rPrarm);
+            Int32 lParam = ((ptTemp1.Y << 16) + (ptTemp1.X & 0xFFFF));
+            Int32 rParam = ((ptTemp2.Y << 16) + (ptTemp2.X & 0xFFFF));
+            WINUSER.PostMessage(hWnd, USR.Prop.RM_MOUSEMOVE, (IntPtr)lParam, (IntPtr)rParam);
         }
 
         public bool CanTransmit
@@ -466,8 +466,7 @@ namespace IXVEVO.TALSALIA.TS
                     return false;
                 }
 
-                bool bRet = _internalTransmit(uCmd);
-                return bRet;
+                return _internalTransmit(uCmd);
             }
             return false;
         }

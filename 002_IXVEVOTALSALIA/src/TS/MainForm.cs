@@ -49,7 +49,7 @@ namespace IXVEVO.TALSALIA.TS
         {
             try
             {
-                this._ipc.Unint();
+                this._ipc.Uninit();
                 this._ipc.NotifyQuit();
             }
             catch (Exception)

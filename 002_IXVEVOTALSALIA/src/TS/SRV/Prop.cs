@@ -48,16 +48,14 @@ namespace IXVEVO.TALSALIA.TS.SRV {
         {
             try
             {
-                WindowsIdentity cont = WindowsIdentity.GetCurrent();
-                string name = Process.GetCurrentProcess().SessionId.ToString() + cont.User.ToString();
+                WindowsIdentity identity = WindowsIdentity.GetCurrent();
+                string name = Process.GetCurrentProcess().SessionId.ToString() + identity.User.ToString();
                 name = name.Replace("-", "").Replace("S", "").Replace("{", "").Replace("}", "");
                 while (name.Length < 32)
                 {
                     name += "0";
                 }
-                Char[] chars = name.Substring(0, 32).ToCharArray();
-                name = new string(chars);
-                Guid guid = new Guid(name);
+                Guid guid = new Guid(name.Substring(0, 32));
                 return guid.ToString();
             }
             catch (Exception)

@@ -42,13 +42,13 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
         /// </summary>
         public Touch CheckInput(MultisInfo input)
         {
-            Touch tol = null;
+            Touch touch = null;
 
             EventItem ev = new EventItem(input);
 
             if (null != ev)
             {
-                bool sf = false;
+                bool settled = false;
 
                 // 跳变纠偏
                 if (ev.IsOne())
@@ -60,7 +60,7 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
                     }
                     else
                     {
-                        sf = true;
+                        settled = true;
                     }
                 }
                 else if (ev.IsTwo())
@@ -72,29 +72,29 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
                     }
                     else
                     {
-                        sf = true;
+                        settled = true;
                     }
                 }
                 else
                 {
                     _one = 0;
                     _two = 0;
-                    sf = true;
+                    settled = true;
                 }
 
-                if (sf)
+                if (settled)
                 {
                     #region 拖动与释放
                     // 处于单指和双指状态为真
                     if (_inone)
                     {
-                        tol = new Touch();
+                        touch = new Touch();
                         if (ev.IsNone())
                         {
                             // 释放
                             if (!ev.HasTwo())
                             {
-                                tol.PointA = ev.PointA();
+                                touch.PointA = ev.PointA();
                             }
                             else
                             {
@@ -104,14 +104,14 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
 
                                 if ((vp - pa).Length <= (vp - pb).Length)
                                 {
-                                    tol.PointA = ev.PointA();
+                                    touch.PointA = ev.PointA();
                                 }
                                 else
                                 {
-                                    tol.PointA = ev.PointB();
+                                    touch.PointA = ev.PointB();
                                 }
                             }
-                            tol.Action = TouchEvent.OneUp;
+                            touch.Action = TouchEvent.OneUp;
                             _inone = false;
                         }
                         else
@@ -119,7 +119,7 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
                             // 拖动
                             if (!ev.HasTwo())
                             {
-                                tol.PointA = ev.PointA();
+                                touch.PointA = ev.PointA();
                             }
                             else
                             {
@@ -129,49 +129,48 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
 
                                 if ((vp - pa).Length <= (vp - pb).Length)
                                 {
-                                    tol.PointA = ev.PointA();
+                                    touch.PointA = ev.PointA();
                                 }
                                 else
                                 {
-                                    tol.PointA = ev.PointB();
+                                    touch.PointA = ev.PointB();
                                 }
                             }
-                            tol.Action = TouchEvent.OneMove;
-                            _touchone = tol;
+                            touch.Action = TouchEvent.OneMove;
+                            _touchone = touch;
                         }
                         _rect = Rectangle.Empty;
                     }
                     else if (_intwo)
                     {
-                        tol = new Touch();
+                        touch = new Touch();
                         if (ev.IsNone())
                         {
                             // 释放
                             if (ev.HasTwo())
                             {
-                                tol.PointA = ev.PointA();
-                                tol.PointB = ev.PointB();
+                                touch.PointA = ev.PointA();
+                                touch.PointB = ev.PointB();
                             }
                             else
                             {
                                 Vector vp = new Vector { X = ev.PointA().X, Y = ev.PointA().Y };
                                 Vector pa = new Vector { X = _touchtwo.PointA.X, Y = _touchtwo.PointA.Y };
                                 Vector pb = new Vector { X = _touchtwo.PointB.X, Y = _touchtwo.PointB.Y };
-                                Vector vd = new Vector();
+                                Vector vd = pb - pa;
 
-                                vd = pb - pa;
                                 if ((vp - pa).Length <= (vp - pb).Length)
                                 {
-                                    tol.PointA = ev.PointA();
-                                    tol.PointB = new Point((int)(vp.X + vd.X), (int)(vp.Y + vd.Y));
+                                    touch.PointA = ev.PointA();
+                                    touch.PointB = new Point((int)(vp.X + vd.X), (int)(vp.Y + vd.Y));
                                 }
                                 else
                                 {
-                                    tol.PointA = new Point((int)(vp.X - vd.X), (int)(vp.Y - vd.Y));
-                                    tol.PointB = ev.PointA();
+                                    touch.PointA = new Point((int)(vp.X - vd.X), (int)(vp.Y - vd.Y));
+                                    touch.PointB = ev.PointA();
                                 }
                             }
-                            tol.Action = TouchEvent.TwoUp;
+                            touch.Action = TouchEvent.TwoUp;
                             _intwo = false;
                         }
                         else
@@ -179,30 +178,29 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
                             // 拖动
                             if (ev.HasTwo())
                             {
-                                tol.PointA = ev.PointA();
-                                tol.PointB = ev.PointB();
+                                touch.PointA = ev.PointA();
+                                touch.PointB = ev.PointB();
                             }
                             else
                             {
                                 Vector vp = new Vector { X = ev.PointA().X, Y = ev.PointA().Y };
                                 Vector pa = new Vector { X = _touchtwo.PointA.X, Y = _touchtwo.PointA.Y };
                                 Vector pb = new Vector { X = _touchtwo.PointB.X, Y = _touchtwo.PointB.Y };
-                                Vector vd = new Vector();
+                                Vector vd = pb - pa;
 
-                                vd = pb - pa;
                                 if ((vp - pa).Length <= (vp - pb).Length)
                                 {
-                                    tol.PointA = ev.PointA();
-                                    tol.PointB = new Point((int)(vp.X + vd.X), (int)(vp.Y + vd.Y));
+                                    touch.PointA = ev.PointA();
+                                    touch.PointB = new Point((int)(vp.X + vd.X), (int)(vp.Y + vd.Y));
                                 }
                                 else
                                 {
-                                    tol.PointA = new Point((int)(vp.X - vd.X), (int)(vp.Y - vd.Y));
-                                    tol.PointB = ev.PointA();
+                                    touch.PointA = new Point((int)(vp.X - vd.X), (int)(vp.Y - vd.Y));
+                                    touch.PointB = ev.PointA();
                                 }
                             }
-                            tol.Action = TouchEvent.TwoMove;
-                            _touchtwo = tol;
+                            touch.Action = TouchEvent.TwoMove;
+                            _touchtwo = touch;
                         }
                         _rect = Rectangle.Empty;
                     }
@@ -210,28 +208,28 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
                     // 单指短按
                     else if (ev.IsNone())
                     {
-                        tol = new Touch();
+                        touch = new Touch();
                         if (ev.HasTwo())
                         {
-                            tol.PointA = ev.PointA();
-                            tol.PointB = ev.PointB();
-                            tol.Action = TouchEvent.TwoClick;
+                            touch.PointA = ev.PointA();
+                            touch.PointB = ev.PointB();
+                            touch.Action = TouchEvent.TwoClick;
                         }
                         else
                         {
-                            tol.PointA = ev.PointA();
-                            tol.Action = TouchEvent.OneClick;
+                            touch.PointA = ev.PointA();
+                            touch.Action = TouchEvent.OneClick;
                         }
                         _rect = Rectangle.Empty;
                     }
                     // 双指短按
                     else if (ev.IsTwo())
                     {
-                        tol = new Touch();
-                        tol.PointA = ev.PointA();
-                        tol.PointB = ev.PointB();
-                        tol.Action = TouchEvent.TwoDown;
-                        _touchtwo = tol;
+                        touch = new Touch();
+                        touch.PointA = ev.PointA();
+                        touch.PointB = ev.PointB();
+                        touch.Action = TouchEvent.TwoDown;
+                        _touchtwo = touch;
                         _intwo = true;
                         _rect = Rectangle.Empty;
                     }
@@ -249,17 +247,17 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
                     }
                     else if (DateTime.Now > _time || !_rect.Contains(ev.PointA()))
                     {
-                        tol = new Touch();
-                        tol.PointA = ev.PointA();
-                        tol.Action = TouchEvent.OneDown;
-                        _touchone = tol;
+                        touch = new Touch();
+                        touch.PointA = ev.PointA();
+                        touch.Action = TouchEvent.OneDown;
+                        _touchone = touch;
                         _inone = true;
                         _rect = Rectangle.Empty;
                     }
                 }
             }
 
-            return tol;
+            return touch;
         }
     }
 }

@@ -12,7 +12,7 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
         const int _max = 65535;
         const double _w = 0;
 
-        private DateTime _recieved;
+        private DateTime _received;
         public EventItemQuad Quad
         {
             get
@@ -35,7 +35,7 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
 
         public EventItem(IXVEVO.TALSALIA.TS.SRV.MultisInfo input)
         {
-            _recieved = DateTime.Now;
+            _received = DateTime.Now;
 
             _firstsubstate = (MOUSEEVENTF)input.touchevent1;
             _firstpoint = input.hotspot1;
@@ -474,13 +474,13 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
                 double f2 = (double)_quad.S2.Width - _quad.S2.Height;
                 double f3 = (double)_quad.S3.Width - _quad.S3.Height;
                 double f4 = (double)_quad.S4.Width - _quad.S4.Height;
-                double sheepW = Math.Abs(f1 - f3);
-                double sheepH = Math.Abs(f2 - f4);
+                double shapeW = Math.Abs(f1 - f3);
+                double shapeH = Math.Abs(f2 - f4);
 
-                double sheepRatio = sheepW + sizeW;
-                double sizeRatio = sizeH + sheepH;
-                double sh = sizeRatio / (sheepRatio + sizeRatio);
-                double sz = sheepRatio / (sheepRatio + sizeRatio);
+                double shapeRatio = shapeW + sizeW;
+                double sizeRatio = sizeH + shapeH;
+                double sh = sizeRatio / (shapeRatio + sizeRatio);
+                double sz = shapeRatio / (shapeRatio + sizeRatio);
 
                 double col = _w;
 
@@ -544,7 +544,7 @@ namespace IXVEVO.TALSALIA.TS.NXT.DATA
 
         public DateTime Time()
         {
-            return _recieved;
+            return _received;
         }
     }
 }
