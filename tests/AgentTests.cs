@@ -14,7 +14,7 @@ namespace IXVEVO.TALSALIA.Tests
 {
     public class EventCollectorTests
     {
-        // the touch states FormSrvice.SendMultiTouch sends: absolute move, plus left down or left up
+        // the touch states FormService.SendMultiTouch sends: absolute move, plus left down or left up
         const uint Touching = 0x8001, Down = 0x8003, Up = 0x8005, NoTouch = 0x8000;
 
         static MultisInfo One(int x, int y, uint state)

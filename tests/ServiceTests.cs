@@ -251,11 +251,11 @@ namespace IXVEVO.TALSALIA.Tests
             Assert.True(copy.allvalid);
             Assert.Equal(200, copy.dragthreshold);
 
-            state.buzzertonStatus.Requested();
+            state.buzzertoneStatus.Requested();
             state.dragthresholdStatus.Requested();
             state.allvalid = false;
             Assert.False(state.anyvalid);
-            Assert.True(state.buzzertonStatus.canRequest && state.dragthresholdStatus.canRequest);
+            Assert.True(state.buzzertoneStatus.canRequest && state.dragthresholdStatus.canRequest);
             Assert.Equal(200, state.dragthreshold);
         }
     }

@@ -79,7 +79,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
         public readonly ReqStatus calibrationkeyStatus = new ReqStatus();
         public readonly ReqStatus calibrationstrokeStatus = new ReqStatus();
         public readonly ReqStatus buzzertimeStatus = new ReqStatus();
-        public readonly ReqStatus buzzertonStatus = new ReqStatus();
+        public readonly ReqStatus buzzertoneStatus = new ReqStatus();
         public readonly ReqStatus doubleclickStatus = new ReqStatus();
         public readonly ReqStatus rightclickdelayStatus = new ReqStatus();
         public readonly ReqStatus dragthresholdStatus = new ReqStatus();
@@ -114,7 +114,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
                 return new ReqStatus[]
                 {
                     modelStatus, serialStatus, fwStatus, hwCapabilityStatus, modeStatus, calibrationStatus,
-                    calibrationkeyStatus, calibrationstrokeStatus, buzzertimeStatus, buzzertonStatus,
+                    calibrationkeyStatus, calibrationstrokeStatus, buzzertimeStatus, buzzertoneStatus,
                     doubleclickStatus, rightclickdelayStatus, dragthresholdStatus
                 };
             }

@@ -43,9 +43,9 @@ namespace IXVEVO.TALSALIA.TS.FRM
 			{
 				if ( !string.IsNullOrEmpty ( name ) )
 				{
-					Process[] procesx = Process.GetProcessesByName ( name );
+					Process[] processes = Process.GetProcessesByName ( name );
 					
-					foreach ( Process p in procesx )
+					foreach ( Process p in processes )
 					{	
 						if ( p.SessionId == sessionId )
 						{
@@ -54,11 +54,11 @@ namespace IXVEVO.TALSALIA.TS.FRM
 						}
 					}
 
-					foreach ( Process p in procesx )
+					foreach ( Process p in processes )
 					{	
 						p.Dispose();
 					}
-					Array.Clear ( procesx, 0, procesx.Length ); 
+					Array.Clear ( processes, 0, processes.Length ); 
 				}
 			}
 			catch ( Exception )

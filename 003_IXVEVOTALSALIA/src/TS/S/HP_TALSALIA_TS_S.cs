@@ -12,7 +12,7 @@ namespace IXVEVO.TALSALIA.TS.S
 	{
 		private System.ComponentModel.IContainer components;
 
-		private FormSrvice _formSrvice = null;
+		private FormService _formService = null;
 
 		protected override void Dispose( bool disposing )
 		{
@@ -42,9 +42,9 @@ namespace IXVEVO.TALSALIA.TS.S
 
 		public void OnRestoreToNormal( SPECIALEVENT eventId )
 		{
-			if ( _formSrvice != null )
+			if ( _formService != null )
 			{
-				_formSrvice.RestoreToNormal( eventId );
+				_formService.RestoreToNormal( eventId );
 			}
 		}
 
@@ -54,18 +54,18 @@ namespace IXVEVO.TALSALIA.TS.S
 			{
 				case PowerBroadcastStatus.Suspend:
 					{
-						if ( _formSrvice != null )
+						if ( _formService != null )
 						{
-							_formSrvice.BeginInvoke( new RestoreToNormalDelegate( OnRestoreToNormal ), SPECIALEVENT.POWER_SUSPEND );
+							_formService.BeginInvoke( new RestoreToNormalDelegate( OnRestoreToNormal ), SPECIALEVENT.POWER_SUSPEND );
 						}
 					}
 					break;
 
 				case PowerBroadcastStatus.ResumeSuspend:
 					{
-						if ( _formSrvice != null )
+						if ( _formService != null )
 						{
-							_formSrvice.BeginInvoke( new RestoreToNormalDelegate( OnRestoreToNormal ), SPECIALEVENT.POWER_RESUME );
+							_formService.BeginInvoke( new RestoreToNormalDelegate( OnRestoreToNormal ), SPECIALEVENT.POWER_RESUME );
 						}
 					}
 					break;
@@ -81,9 +81,9 @@ namespace IXVEVO.TALSALIA.TS.S
 				case SessionChangeReason.SessionLogon:
 				case SessionChangeReason.ConsoleConnect:
 				case SessionChangeReason.SessionUnlock:
-                    if (_formSrvice != null)
+                    if (_formService != null)
                     {
-                        _formSrvice.BeginInvoke(new RestoreToNormalDelegate(OnRestoreToNormal), SPECIALEVENT.SESSION_LOGON);
+                        _formService.BeginInvoke(new RestoreToNormalDelegate(OnRestoreToNormal), SPECIALEVENT.SESSION_LOGON);
                     }
 					break;
 
@@ -91,9 +91,9 @@ namespace IXVEVO.TALSALIA.TS.S
 				case SessionChangeReason.SessionLock:
 				case SessionChangeReason.ConsoleDisconnect:
 					{
-                        if (_formSrvice != null)
+                        if (_formService != null)
                         {
-                            _formSrvice.BeginInvoke(new RestoreToNormalDelegate(OnRestoreToNormal), SPECIALEVENT.SESSION_LOGOFF);
+                            _formService.BeginInvoke(new RestoreToNormalDelegate(OnRestoreToNormal), SPECIALEVENT.SESSION_LOGOFF);
                         }
 					}
 					break;
@@ -104,9 +104,9 @@ namespace IXVEVO.TALSALIA.TS.S
 
 		private void GetDeviceSettings( DeviceInfo[] devices, DeviceState[] tsSettings )
 		{
-			if ( _formSrvice != null )
+			if ( _formService != null )
 			{
-				_formSrvice.GetDeviceInfo( devices, tsSettings );
+				_formService.GetDeviceInfo( devices, tsSettings );
 			}
 		}
 
@@ -114,10 +114,10 @@ namespace IXVEVO.TALSALIA.TS.S
 		{
             try
             {
-                System.Threading.Thread p = new System.Threading.Thread(new System.Threading.ThreadStart(Starting));
+                System.Threading.Thread thread = new System.Threading.Thread(new System.Threading.ThreadStart(Starting));
                 // [STAThread] holds only on an entry point; the form's thread is made STA here
-                p.SetApartmentState(System.Threading.ApartmentState.STA);
-			    p.Start();
+                thread.SetApartmentState(System.Threading.ApartmentState.STA);
+			    thread.Start();
             }
             catch
             {
@@ -141,29 +141,29 @@ namespace IXVEVO.TALSALIA.TS.S
             System.Windows.Forms.Application.EnableVisualStyles();
             System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false );
             
-            _formSrvice = new FormSrvice ();
-            _formSrvice.FormIsLoadedEvent += new FormSrvice.FormIsLoadedDelegate( _formSrvice_FormIsLoadedEvent );
-            System.Windows.Forms.Application.Run( _formSrvice );
+            _formService = new FormService ();
+            _formService.FormIsLoadedEvent += new FormService.FormIsLoadedDelegate( _formService_FormIsLoadedEvent );
+            System.Windows.Forms.Application.Run( _formService );
         }
 
-        private void _formSrvice_FormIsLoadedEvent()
+        private void _formService_FormIsLoadedEvent()
         {
-            DeviceInfo[] dIx = ServiceConfig.GetTsDeviceInfo ();
-            if ( dIx.Length > 0 )
+            DeviceInfo[] devices = ServiceConfig.GetTsDeviceInfo ();
+            if ( devices.Length > 0 )
             {
-                DeviceState[] sIx = ServiceConfig.GetTsSettings ();
-                if ( _formSrvice != null )
+                DeviceState[] settings = ServiceConfig.GetTsSettings ();
+                if ( _formService != null )
                 {   
-                    _formSrvice.BeginInvoke( new GetDeviceSettingsDelegate( GetDeviceSettings ), dIx, sIx );
+                    _formService.BeginInvoke( new GetDeviceSettingsDelegate( GetDeviceSettings ), devices, settings );
                 }
             }
         }		
 
 		private void Stopping()
 		{
-            if (_formSrvice != null)
+            if (_formService != null)
             {
-                _formSrvice.Invoke(new System.Windows.Forms.MethodInvoker(_formSrvice.Close));
+                _formService.Invoke(new System.Windows.Forms.MethodInvoker(_formService.Close));
             }
 		}
 	}

@@ -28,7 +28,6 @@ namespace IXVEVO.TALSALIA.TS.S
 					_tsSettings[i].doubleclick = Byte.Parse(tsSetting.Settings[i].DoubleClick);
 					_tsSettings[i].dragthreshold = Byte.Parse(tsSetting.Settings[i].Drag);
 					_tsSettings[i].mode = (CMN_DEFS.PACKET_DATA.REPORT.MODE)Byte.Parse(tsSetting.Settings[i].Mode);
-					_tsSettings[i].dragthreshold = Byte.Parse(tsSetting.Settings[i].Drag);
 					_tsSettings[i].rightclickdelay = Byte.Parse(tsSetting.Settings[i].RightClick);
 				}
 			}

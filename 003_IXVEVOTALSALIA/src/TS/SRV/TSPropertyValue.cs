@@ -40,9 +40,7 @@ namespace IXVEVO.TALSALIA.TS.SRV
 				{
 					userID = userID + "0";
 				}
-				char[] userIDChars = userID.Substring(0, 32).ToCharArray();
-				userID = new string(userIDChars);
-				System.Guid userGuid = new System.Guid(userID);
+				System.Guid userGuid = new System.Guid(userID.Substring(0, 32));
 				return userGuid.ToString();
 			}
 			catch (Exception)
@@ -130,15 +128,15 @@ namespace IXVEVO.TALSALIA.TS.SRV
 		public void Initialize()
 		{
 			tsIdentity = "";
-			calibration.PropertyId = 16;
-			calibrationKey.PropertyId = 17;
-			calibrationStrokes.PropertyId = 18;
-			rightClickKey.PropertyId = 19;
-			doubleClickTime.PropertyId = 20;
-			reportMode.PropertyId = 21;
-			dragThreshold.PropertyId = 22;
-			buzzerTime.PropertyId = 23;
-			buzzerTone.PropertyId = 24;
+			calibration.PropertyId = (byte)PKTID.CALIBRATION;
+			calibrationKey.PropertyId = (byte)PKTID.CALIBRATIONKEY;
+			calibrationStrokes.PropertyId = (byte)PKTID.CALIBRATIONSTROKES;
+			rightClickKey.PropertyId = (byte)PKTID.RIGHTCLICK;
+			doubleClickTime.PropertyId = (byte)PKTID.DOUBLECLICK;
+			reportMode.PropertyId = (byte)PKTID.REPORTMODE;
+			dragThreshold.PropertyId = (byte)PKTID.DRAGTHRESHOLD;
+			buzzerTime.PropertyId = (byte)PKTID.BUZZERTIME;
+			buzzerTone.PropertyId = (byte)PKTID.BUZZERTONE;
 		}
 
 		/// <summary>

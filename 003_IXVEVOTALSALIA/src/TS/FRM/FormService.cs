@@ -19,7 +19,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
     using WINBASE = IXVEVO.TALSALIA.MS.KERNEL32.WINBASE;
     using WINNT = IXVEVO.TALSALIA.MS.KERNEL32.WINNT;
 
-    public class FormSrvice : Form
+    public class FormService : Form
     {
         /// <summary>
         /// Time of the most recent packet handled by HandleRead, also reset on logon, when the
@@ -49,7 +49,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
 
         public event FormIsLoadedDelegate FormIsLoadedEvent;
         /// <summary>
-        /// Guid that identifies this process. OnEndRecieve treats messages carrying it as coming
+        /// Guid that identifies this process. OnEndReceive treats messages carrying it as coming
         /// from the service rather than from a client, and SendSynchronous passes it as the sender
         /// on every outgoing message.
         /// </summary>
@@ -66,7 +66,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
         /// </summary>
         private Transaction _transaction;
         /// <summary>
-        /// Private relay whose only handler is OnEndRecieve. OnBeginRecieve calls Invoke on it so
+        /// Private relay whose only handler is OnEndReceive. OnBeginReceive calls Invoke on it so
         /// that incoming remoting calls are handled on the UI thread, which owns all device and
         /// state fields.
         /// </summary>
@@ -182,27 +182,27 @@ namespace IXVEVO.TALSALIA.TS.FRM
         /// session 0, the non-interactive services session; there, sending stays off until a logon
         /// or resume event turns it on.
         /// </summary>
-        public FormSrvice()
+        public FormService()
         {
-            this._bCanSendProfile = ((NativeMethods.CurrentSessionId() != 0) ? true : false);
+            this._bCanSendProfile = (NativeMethods.CurrentSessionId() != 0);
             this._lastLaunch = DateTime.MinValue;
             this.InitializeComponent();
-            this._server = new Guid("cec990df-96c9-46aa-a46b-c00f5c941525");
+            this._server = new Guid(Prop.serverPortName);
             this._clients = new ArrayList();
             // A null transaction leaves the form without incoming handlers, and Form1_Load then
             // closes it and exits the application.
-            this._transaction = (Transaction) Wko.Init(typeof (Transaction), "cec990df-96c9-46aa-a46b-c00f5c941525", "9a88e759-adc6-41d4-b43f-17fbaec17d6e.soap");
+            this._transaction = (Transaction) Wko.Init(typeof (Transaction), Prop.serverPortName, Prop.serverObjectUri);
 
             if (this._transaction == null)
             {
                 return;
             }
 
-            // Incoming calls follow this chain: remoting thread, then OnBeginRecieve, then Invoke
-            // of _transactionevent, then OnEndRecieve on the UI thread. Both links are needed,
-            // because OnEndRecieve touches state the UI thread owns.
-            this._transaction.SendEvent += new Transaction.SendDelegate(this.OnBeginRecieve);
-            this._transactionevent += new Transaction.SendDelegate(this.OnEndRecieve);
+            // Incoming calls follow this chain: remoting thread, then OnBeginReceive, then Invoke
+            // of _transactionevent, then OnEndReceive on the UI thread. Both links are needed,
+            // because OnEndReceive touches state the UI thread owns.
+            this._transaction.SendEvent += new Transaction.SendDelegate(this.OnBeginReceive);
+            this._transactionevent += new Transaction.SendDelegate(this.OnEndReceive);
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
         /// </summary>
         private static void ReadCallback(IAsyncResult ar)
         {
-            FormSrvice state = (FormSrvice)ar.AsyncState;
+            FormService state = (FormService)ar.AsyncState;
             try
             {
                 if (state != null)
@@ -268,7 +268,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
                         // The buffer must be cleared before BeginRead, because HandleRead parses
                         // _readdata in place and the next packet lands in the same bytes.
                         this._readdata.Clear();
-                        this._filestream.BeginRead(this._readdata.GetBuffer(), 0, this._readdata.GetBuffer().Length, new AsyncCallback(FormSrvice.ReadCallback), this);
+                        this._filestream.BeginRead(this._readdata.GetBuffer(), 0, this._readdata.GetBuffer().Length, new AsyncCallback(FormService.ReadCallback), this);
                     }
                 }
             }
@@ -285,7 +285,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
         {
             try
             {
-                FormSrvice state = (FormSrvice)ar.AsyncState;
+                FormService state = (FormService)ar.AsyncState;
                 if (state != null)
                 {
                     if (((state._filestream != null) && (state._filestream.SafeFileHandle != null)) && (!state._filestream.SafeFileHandle.IsInvalid && !state._filestream.SafeFileHandle.IsClosed))
@@ -326,7 +326,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
         {
             switch (m.Msg)
             {
-                case 0x219:
+                case DBT.WM_DEVICECHANGE:
                     {
                         DBT.DBT_WM_DEVICECHANGE deviceType = (DBT.DBT_WM_DEVICECHANGE)((uint)m.WParam.ToInt32());
                         switch (deviceType)
@@ -369,11 +369,11 @@ namespace IXVEVO.TALSALIA.TS.FRM
         /// </summary>
         public void GetDeviceInfo(DeviceInfo[] devices, DeviceState[] tsSettings)
         {
-            if ((devices != null) && (((int)devices.Length) > 0))
+            if ((devices != null) && (devices.Length > 0))
             {
                 this._devices = devices;
             }
-            if ((tsSettings != null) && (((int)tsSettings.Length) > 0))
+            if ((tsSettings != null) && (tsSettings.Length > 0))
             {
                 this._tsSettings = tsSettings;
             }
@@ -438,7 +438,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
                          Marshal.PtrToStructure(m_LParam, typeof(DBT.DEV_BROADCAST_HDR));
 
                     // is device interface
-                    if (broadcastHeader.dbch_devicetype == 5u)
+                    if (broadcastHeader.dbch_devicetype == (uint)DBT.DBT_DEVTYP.DBT_DEVTYP_DEVICEINTERFACE)
                     {
                         // Get Device Interface
                         DBT.DEV_BROADCAST_DEVICEINTERFACE deviceInterface = (DBT.DEV_BROADCAST_DEVICEINTERFACE)
@@ -681,11 +681,11 @@ namespace IXVEVO.TALSALIA.TS.FRM
             this._killtimer.Interval = KILL_TIME;
             // The checks keep a second Load from subscribing OnRead or OnWrite twice, which would
             // handle each packet twice.
-            if ((this._readevent == null) || ((this._readevent.GetInvocationList() == null) || (((int)this._readevent.GetInvocationList().Length) == 0)))
+            if ((this._readevent == null) || ((this._readevent.GetInvocationList() == null) || (this._readevent.GetInvocationList().Length == 0)))
             {
                 this._readevent += new DeviceDelegate(this.OnRead);
             }
-            if ((this._writeevent == null) || ((this._writeevent.GetInvocationList() == null) || (((int)this._writeevent.GetInvocationList().Length) == 0)))
+            if ((this._writeevent == null) || ((this._writeevent.GetInvocationList() == null) || (this._writeevent.GetInvocationList().Length == 0)))
             {
                 this._writeevent += new DeviceDelegate(this.OnWrite);
             }
@@ -827,7 +827,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
             {
                 ret = true;
                 _desiredstate.buzzertone = (byte)_profile.CurrentProfile.buzzerTone.RequestValue;
-                _currentstate.buzzertonStatus.Reset();
+                _currentstate.buzzertoneStatus.Reset();
             }
 
             if (_profile.CurrentProfile.calibration.RequestValue != _currentstate.calibration)
@@ -914,7 +914,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
             switch (eventId)
             {
                 case SPECIALEVENT.SESSION_LOGON:
-                    if (_currentMode != (byte)0xff)
+                    if (_currentMode != 0xff)
                     {
                         _desiredstate.mode = (CMN_DEFS.PACKET_DATA.REPORT.MODE)_currentMode;
                         _currentMode = 0xff;
@@ -924,7 +924,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     this.InitProxyAndConsentMon();
 
                     this._bCanSendProfile = true;
-                    FormSrvice._lastRead = DateTime.Now;
+                    FormService._lastRead = DateTime.Now;
 
                     break;
                 case SPECIALEVENT.SESSION_LOGOFF:
@@ -946,7 +946,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     this._bCanSendProfile = false;
                     break;
                 case SPECIALEVENT.SESSION_UAC_ON:
-                    _currentMode = (byte)0xff;
+                    _currentMode = 0xff;
                     // Only HID or MOUSE mode is saved. The device is switched to NEUTRAL and the
                     // mode restored in the SESSION_UAC_OFF case, or at the next logon; in any other mode _currentMode
                     // stays 0xff and nothing is restored later.
@@ -963,16 +963,16 @@ namespace IXVEVO.TALSALIA.TS.FRM
                 // Writes back the mode saved when the prompt appeared, then relaunches the proxy,
                 // which UnInitProxyAndConsentMon may have killed.
                 case SPECIALEVENT.SESSION_UAC_OFF:
-                    if (_currentMode != (byte)0xff)
+                    if (_currentMode != 0xff)
                     {
                         _desiredstate.mode = (CMN_DEFS.PACKET_DATA.REPORT.MODE)_currentMode;
-                        _currentMode = (byte)0xff;
+                        _currentMode = 0xff;
                         _currentstate.modeStatus.Reset();
                         this.WriteDesiredDeviceState();
                     }
                     this.InitProxyAndConsentMon();                                        
                     this._bCanSendProfile = true;
-                    FormSrvice._lastRead = DateTime.Now;
+                    FormService._lastRead = DateTime.Now;
                     break;
                 case SPECIALEVENT.POWER_RESUME:
                     _lastRead = DateTime.Now;
@@ -1020,7 +1020,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     try
                     {
                         this.bReadPending = true;
-                        this._filestream.BeginWrite(data.GetBuffer(), 0, data.GetBuffer().Length, new AsyncCallback(FormSrvice.WriteCallback), this);
+                        this._filestream.BeginWrite(data.GetBuffer(), 0, data.GetBuffer().Length, new AsyncCallback(FormService.WriteCallback), this);
 
                         if (reqStatus != null)
                         { reqStatus.Requested(); }
@@ -1056,7 +1056,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
             if (!this._initialstate.modevalid && this._currentstate.modevalid)
             {
                 this._initialstate.mode = this._currentstate.mode;
-                if (!((CMN_DEFS.PACKET_DATA.REPORT.MODE)this._currentstate.mode).Equals((CMN_DEFS.PACKET_DATA.REPORT.MODE)this._oemdefault.mode))
+                if (!this._currentstate.mode.Equals(this._oemdefault.mode))
                 {
                     if (!this._desiredstate.modevalid)
                     {
@@ -1104,8 +1104,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
             // reports 5, desired is left alone.
             if (!this._initialstate.buzzertimevalid && this._currentstate.buzzertimevalid)
             {
-                this._initialstate.buzzertime = (byte)(this._currentstate.buzzertime);
-                if (!(this._currentstate.buzzertime).Equals((byte)this._oemdefault.buzzertime))
+                this._initialstate.buzzertime = this._currentstate.buzzertime;
+                if (!this._currentstate.buzzertime.Equals(this._oemdefault.buzzertime))
                 {
                     if (!this._desiredstate.buzzertimevalid)
                     {
@@ -1115,8 +1115,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
             }
             if (!this._initialstate.buzzertonevalid && this._currentstate.buzzertonevalid)
             {
-                this._initialstate.buzzertone = (byte)(this._currentstate.buzzertone);
-                if (!(this._currentstate.buzzertone).Equals((byte)this._oemdefault.buzzertone))
+                this._initialstate.buzzertone = this._currentstate.buzzertone;
+                if (!this._currentstate.buzzertone.Equals(this._oemdefault.buzzertone))
                 {
                     if (!this._desiredstate.buzzertonevalid)
                     {
@@ -1126,8 +1126,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
             }
             if (!this._initialstate.doubleclickvalid && this._currentstate.doubleclickvalid)
             {
-                this._initialstate.doubleclick = (byte)(this._currentstate.doubleclick);
-                if (!(this._currentstate.doubleclick).Equals((byte)this._oemdefault.doubleclick))
+                this._initialstate.doubleclick = this._currentstate.doubleclick;
+                if (!this._currentstate.doubleclick.Equals(this._oemdefault.doubleclick))
                 {
                     if (!this._desiredstate.doubleclickvalid)
                     {
@@ -1138,7 +1138,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
             if (!this._initialstate.dragthresholdvalid && this._currentstate.dragthresholdvalid)
             {
                 this._initialstate.dragthreshold = this._currentstate.dragthreshold;
-                if (!(this._currentstate.dragthreshold).Equals((ushort)this._oemdefault.dragthreshold))
+                if (!this._currentstate.dragthreshold.Equals(this._oemdefault.dragthreshold))
                 {
                     if (!this._desiredstate.dragthresholdvalid)
                     {
@@ -1148,8 +1148,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
             }
             if (!this._initialstate.rightclickdelayvalid && this._currentstate.rightclickdelayvalid)
             {
-                this._initialstate.rightclickdelay = (byte)(this._currentstate.rightclickdelay);
-                if (!(this._currentstate.rightclickdelay).Equals((byte)this._oemdefault.rightclickdelay))
+                this._initialstate.rightclickdelay = this._currentstate.rightclickdelay;
+                if (!this._currentstate.rightclickdelay.Equals(this._oemdefault.rightclickdelay))
                 {
                     if (!this._desiredstate.rightclickdelayvalid)
                     {
@@ -1159,8 +1159,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
             }
             if (!this._initialstate.calibrationvalid && this._currentstate.calibrationvalid)
             {
-                this._initialstate.calibration = (byte)(this._currentstate.calibration);
-                if (!(this._currentstate.calibration).Equals((byte)this._oemdefault.calibration))
+                this._initialstate.calibration = this._currentstate.calibration;
+                if (!this._currentstate.calibration.Equals(this._oemdefault.calibration))
                 {
                     if (!this._desiredstate.calibrationvalid)
                     {
@@ -1170,8 +1170,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
             }
             if (!this._initialstate.calibrationkeyvalid && this._currentstate.calibrationkeyvalid)
             {
-                this._initialstate.calibrationkey = (byte)(this._currentstate.calibrationkey);
-                if (!(this._currentstate.calibrationkey).Equals((byte)this._oemdefault.calibrationkey))
+                this._initialstate.calibrationkey = this._currentstate.calibrationkey;
+                if (!this._currentstate.calibrationkey.Equals(this._oemdefault.calibrationkey))
                 {
                     if (!this._desiredstate.calibrationkeyvalid)
                     {
@@ -1181,8 +1181,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
             }
             if (!this._initialstate.calibrationstrokevalid && this._currentstate.calibrationstrokevalid)
             {
-                this._initialstate.calibrationstroke = (byte)(this._currentstate.calibrationstroke);
-                if (!(this._currentstate.calibrationstroke).Equals((byte)this._oemdefault.calibrationstroke))
+                this._initialstate.calibrationstroke = this._currentstate.calibrationstroke;
+                if (!this._currentstate.calibrationstroke.Equals(this._oemdefault.calibrationstroke))
                 {
                     if (!this._desiredstate.calibrationstrokevalid)
                     {
@@ -1271,9 +1271,9 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     {
                         this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_TIME, IXVEVO.TALSALIA.TS.SRV.COMMAND.NONE, 0, this._currentstate.buzzertimeStatus);
                     }
-                    else if (this._currentstate.buzzertonStatus.canRequest)
+                    else if (this._currentstate.buzzertoneStatus.canRequest)
                     {
-                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_TONE, IXVEVO.TALSALIA.TS.SRV.COMMAND.NONE, 0, this._currentstate.buzzertonStatus);
+                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_TONE, IXVEVO.TALSALIA.TS.SRV.COMMAND.NONE, 0, this._currentstate.buzzertoneStatus);
                     }
                     else if (this._currentstate.doubleclickStatus.canRequest)
                     {
@@ -1302,7 +1302,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     {
                         this._currentstate.buzzertime = 0x00;
                     }
-                    if (this._currentstate.buzzertonStatus.canRequest)
+                    if (this._currentstate.buzzertoneStatus.canRequest)
                     {
                         this._currentstate.buzzertone = 0x00;
                     }
@@ -1358,13 +1358,13 @@ namespace IXVEVO.TALSALIA.TS.FRM
             {
                 this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_SERIAL, IXVEVO.TALSALIA.TS.SRV.COMMAND.NONE, 0, this._currentstate.serialStatus);
             }
-            else if ((!((CMN_DEFS.PACKET_DATA.REPORT.MODE)this._desiredstate.mode).Equals((CMN_DEFS.PACKET_DATA.REPORT.MODE)this._currentstate.mode)) && this._currentstate.modeStatus.canRequest)
+            else if ((!this._desiredstate.mode.Equals(this._currentstate.mode)) && this._currentstate.modeStatus.canRequest)
             {
                 this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_MODE, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, (ushort)this._desiredstate.mode, this._currentstate.modeStatus);
             }
             else if ((!this._desiredstate.calibration.Equals(this._currentstate.calibration)) && this._currentstate.calibrationStatus.canRequest)
             {
-                this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_CALIB, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, (byte)this._desiredstate.calibration, this._currentstate.calibrationStatus);
+                this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_CALIB, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, this._desiredstate.calibration, this._currentstate.calibrationStatus);
             }
             else
             {
@@ -1374,31 +1374,31 @@ namespace IXVEVO.TALSALIA.TS.FRM
                 {
                     if ((!this._desiredstate.buzzertime.Equals(this._currentstate.buzzertime)) && this._currentstate.buzzertimeStatus.canRequest)
                     {
-                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_TIME, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, (byte)this._desiredstate.buzzertime, this._currentstate.buzzertimeStatus);
+                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_TIME, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, this._desiredstate.buzzertime, this._currentstate.buzzertimeStatus);
                     }
-                    else if ((!this._desiredstate.buzzertone.Equals(this._currentstate.buzzertone)) && this._currentstate.buzzertonStatus.canRequest)
+                    else if ((!this._desiredstate.buzzertone.Equals(this._currentstate.buzzertone)) && this._currentstate.buzzertoneStatus.canRequest)
                     {
-                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_TONE, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, (byte)this._desiredstate.buzzertone, this._currentstate.buzzertonStatus);
+                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_TONE, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, this._desiredstate.buzzertone, this._currentstate.buzzertoneStatus);
                     }
                     else if ((!this._desiredstate.doubleclick.Equals(this._currentstate.doubleclick)) && this._currentstate.doubleclickStatus.canRequest)
                     {
-                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_DBLCLK, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, (byte)this._desiredstate.doubleclick, this._currentstate.doubleclickStatus);
+                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_DBLCLK, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, this._desiredstate.doubleclick, this._currentstate.doubleclickStatus);
                     }
                     else if ((!this._desiredstate.dragthreshold.Equals(this._currentstate.dragthreshold)) && this._currentstate.dragthresholdStatus.canRequest)
                     {
-                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_DRAG, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, (ushort)this._desiredstate.dragthreshold, this._currentstate.dragthresholdStatus);
+                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_DRAG, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, this._desiredstate.dragthreshold, this._currentstate.dragthresholdStatus);
                     }
                     else if ((!this._desiredstate.rightclickdelay.Equals(this._currentstate.rightclickdelay)) && this._currentstate.rightclickdelayStatus.canRequest)
                     {
-                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_RTCLK, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, (byte)this._desiredstate.rightclickdelay, this._currentstate.rightclickdelayStatus);
+                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_RTCLK, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, this._desiredstate.rightclickdelay, this._currentstate.rightclickdelayStatus);
                     }
                     else if ((!this._desiredstate.calibrationkey.Equals(this._currentstate.calibrationkey)) && this._currentstate.calibrationkeyStatus.canRequest)
                     {
-                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_KEY, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, (byte)this._desiredstate.calibrationkey, this._currentstate.calibrationkeyStatus);
+                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_KEY, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, this._desiredstate.calibrationkey, this._currentstate.calibrationkeyStatus);
                     }
                     else if ((!this._desiredstate.calibrationstroke.Equals(this._currentstate.calibrationstroke)) && this._currentstate.calibrationstrokeStatus.canRequest)
                     {
-                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_STROKE, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, (byte)this._desiredstate.calibrationstroke, this._currentstate.calibrationstrokeStatus);
+                        this.WriteDevicePackage(PACKET_COMMAND.PACKET_COMMAND_STROKE, IXVEVO.TALSALIA.TS.SRV.COMMAND.SETVALUE, this._desiredstate.calibrationstroke, this._currentstate.calibrationstrokeStatus);
                     }
                 }
                 else //directly set value to current state
@@ -1406,31 +1406,31 @@ namespace IXVEVO.TALSALIA.TS.FRM
 
                     if ((!this._desiredstate.buzzertime.Equals(this._currentstate.buzzertime)) && this._currentstate.buzzertimeStatus.canRequest)
                     {
-                        this._currentstate.buzzertime = (byte)this._desiredstate.buzzertime;
+                        this._currentstate.buzzertime = this._desiredstate.buzzertime;
                     }
-                    else if ((!this._desiredstate.buzzertone.Equals(this._currentstate.buzzertone)) && this._currentstate.buzzertonStatus.canRequest)
+                    else if ((!this._desiredstate.buzzertone.Equals(this._currentstate.buzzertone)) && this._currentstate.buzzertoneStatus.canRequest)
                     {
-                        this._currentstate.buzzertone = (byte)this._desiredstate.buzzertone;
+                        this._currentstate.buzzertone = this._desiredstate.buzzertone;
                     }
                     else if ((!this._desiredstate.doubleclick.Equals(this._currentstate.doubleclick)) && this._currentstate.doubleclickStatus.canRequest)
                     {
-                        this._currentstate.doubleclick = (byte)this._desiredstate.doubleclick;
+                        this._currentstate.doubleclick = this._desiredstate.doubleclick;
                     }
                     else if ((!this._desiredstate.dragthreshold.Equals(this._currentstate.dragthreshold)) && this._currentstate.dragthresholdStatus.canRequest)
                     {
-                        this._currentstate.dragthreshold = (ushort)this._desiredstate.dragthreshold;
+                        this._currentstate.dragthreshold = this._desiredstate.dragthreshold;
                     }
                     else if ((!this._desiredstate.rightclickdelay.Equals(this._currentstate.rightclickdelay)) && this._currentstate.rightclickdelayStatus.canRequest)
                     {
-                        this._currentstate.rightclickdelay = (byte)this._desiredstate.rightclickdelay;
+                        this._currentstate.rightclickdelay = this._desiredstate.rightclickdelay;
                     }
                     else if ((!this._desiredstate.calibrationkey.Equals(this._currentstate.calibrationkey)) && this._currentstate.calibrationkeyStatus.canRequest)
                     {
-                        this._currentstate.calibrationkey = (byte)this._desiredstate.calibrationkey;
+                        this._currentstate.calibrationkey = this._desiredstate.calibrationkey;
                     }
                     else if ((!this._desiredstate.calibrationstroke.Equals(this._currentstate.calibrationstroke)) && this._currentstate.calibrationstrokeStatus.canRequest)
                     {
-                        this._currentstate.calibrationstroke = (byte)this._desiredstate.calibrationstroke;
+                        this._currentstate.calibrationstroke = this._desiredstate.calibrationstroke;
                     }
                 }
             }
@@ -1485,9 +1485,9 @@ namespace IXVEVO.TALSALIA.TS.FRM
             if (_profile.CurrentProfile.calibration.CurrentValue == 0)
                 _profile.CurrentProfile.calibration.RequestValue = 0;
 
-            CommandsInfo comd = new CommandsInfo();
-            comd.xmlData = Utility.ConvertToXml<ProfileInfo>(_profile.CurrentProfile);
-            string message = Utility.ConvertToXml<CommandsInfo>(comd);
+            CommandsInfo command = new CommandsInfo();
+            command.xmlData = Utility.ConvertToXml<ProfileInfo>(_profile.CurrentProfile);
+            string message = Utility.ConvertToXml<CommandsInfo>(command);
             if ((!string.IsNullOrEmpty(message)) && (this._clients.Count > 0))
             {
                 this.SendAsynchronous(message);
@@ -1500,8 +1500,8 @@ namespace IXVEVO.TALSALIA.TS.FRM
         /// </summary>
         private void SendStatus(byte status)
         {
-            StatusInfo ctrl = new StatusInfo(status);
-            string message = Utility.ConvertToXml<StatusInfo>(ctrl);
+            StatusInfo statusInfo = new StatusInfo(status);
+            string message = Utility.ConvertToXml<StatusInfo>(statusInfo);
             if (!string.IsNullOrEmpty(message))
             {
                 this.SendAsynchronous(message);
@@ -1560,7 +1560,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
         /// </summary>
         private void HandleRead()
         {
-            FormSrvice._lastRead = DateTime.Now;
+            FormService._lastRead = DateTime.Now;
             try
             {
                 if (_device != null)
@@ -1641,14 +1641,14 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     this._currentstate.hwCapability = this._readdata.Hardware;
                     break;
                 case PACKET_COMMAND.PACKET_COMMAND_MODE:
-                    if ((byte)this._currentstate.mode != (byte)this._readdata.DataByte)
+                    if ((byte)this._currentstate.mode != this._readdata.DataByte)
                     {
                         this._isNewState = true;
                     }
-                    this._currentstate.mode = (CMN_DEFS.PACKET_DATA.REPORT.MODE)(byte)this._readdata.DataByte;
+                    this._currentstate.mode = (CMN_DEFS.PACKET_DATA.REPORT.MODE)this._readdata.DataByte;
                     if (this._initialstate.allvalid)
                     {
-                        if (!((CMN_DEFS.PACKET_DATA.REPORT.MODE)this._currentstate.mode).Equals((CMN_DEFS.PACKET_DATA.REPORT.MODE)this._desiredstate.mode))
+                        if (!this._currentstate.mode.Equals(this._desiredstate.mode))
                         {
                             this._currentstate.modeStatus.Reset();
                             this._isNewState = false;
@@ -1656,14 +1656,14 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     }
                     break;
                 case PACKET_COMMAND.PACKET_COMMAND_TIME:
-                    if ((byte)this._currentstate.buzzertime != (byte)this._readdata.DataByte)
+                    if (this._currentstate.buzzertime != this._readdata.DataByte)
                     {
                         this._isNewState = true;
                     }
-                    this._currentstate.buzzertime = (byte)this._readdata.DataByte;
+                    this._currentstate.buzzertime = this._readdata.DataByte;
                     if (this._initialstate.allvalid)
                     {
-                        if (!((byte)this._currentstate.buzzertime).Equals((byte)this._desiredstate.buzzertime))
+                        if (!this._currentstate.buzzertime.Equals(this._desiredstate.buzzertime))
                         {
                             this._currentstate.buzzertimeStatus.Reset();
                             this._isNewState = false;
@@ -1671,29 +1671,29 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     }
                     break;
                 case PACKET_COMMAND.PACKET_COMMAND_TONE:
-                    if ((byte)this._currentstate.buzzertone != (byte)this._readdata.DataByte)
+                    if (this._currentstate.buzzertone != this._readdata.DataByte)
                     {
                         this._isNewState = true;
                     }
-                    this._currentstate.buzzertone = (byte)this._readdata.DataByte;
+                    this._currentstate.buzzertone = this._readdata.DataByte;
                     if (this._initialstate.allvalid)
                     {
-                        if (!((byte)this._currentstate.buzzertone).Equals((byte)this._desiredstate.buzzertone))
+                        if (!this._currentstate.buzzertone.Equals(this._desiredstate.buzzertone))
                         {
-                            this._currentstate.buzzertonStatus.Reset();
+                            this._currentstate.buzzertoneStatus.Reset();
                             this._isNewState = false;
                         }
                     }
                     break;
                 case PACKET_COMMAND.PACKET_COMMAND_DBLCLK:
-                    if ((byte)this._currentstate.doubleclick != (byte)this._readdata.DataByte)
+                    if (this._currentstate.doubleclick != this._readdata.DataByte)
                     {
                         this._isNewState = true;
                     }
-                    this._currentstate.doubleclick = (byte)this._readdata.DataByte;
+                    this._currentstate.doubleclick = this._readdata.DataByte;
                     if (this._initialstate.allvalid)
                     {
-                        if (!((byte)this._currentstate.doubleclick).Equals((byte)this._desiredstate.doubleclick))
+                        if (!this._currentstate.doubleclick.Equals(this._desiredstate.doubleclick))
                         {
                             this._currentstate.doubleclickStatus.Reset();
                             this._isNewState = false;
@@ -1705,10 +1705,10 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     {
                         this._isNewState = true;
                     }
-                    this._currentstate.dragthreshold = (ushort)this._readdata.DataUshort;
+                    this._currentstate.dragthreshold = this._readdata.DataUshort;
                     if (this._initialstate.allvalid)
                     {
-                        if (!((ushort)this._currentstate.dragthreshold).Equals((ushort)this._desiredstate.dragthreshold))
+                        if (!this._currentstate.dragthreshold.Equals(this._desiredstate.dragthreshold))
                         {
                             this._currentstate.dragthresholdStatus.Reset();
                             this._isNewState = false;
@@ -1716,14 +1716,14 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     }
                     break;
                 case PACKET_COMMAND.PACKET_COMMAND_RTCLK:
-                    if ((byte)this._currentstate.rightclickdelay != (byte)this._readdata.DataByte)
+                    if (this._currentstate.rightclickdelay != this._readdata.DataByte)
                     {
                         this._isNewState = true;
                     }
-                    this._currentstate.rightclickdelay = (byte)this._readdata.DataByte;
+                    this._currentstate.rightclickdelay = this._readdata.DataByte;
                     if (this._initialstate.allvalid)
                     {
-                        if (!((byte)this._currentstate.rightclickdelay).Equals((byte)this._desiredstate.rightclickdelay))
+                        if (!this._currentstate.rightclickdelay.Equals(this._desiredstate.rightclickdelay))
                         {
                             this._currentstate.rightclickdelayStatus.Reset();
                             this._isNewState = false;
@@ -1731,31 +1731,31 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     }
                     break;
                 case PACKET_COMMAND.PACKET_COMMAND_CALIB:
-                    if ((byte)this._currentstate.calibration != (byte)this._readdata.DataByte)
+                    if (this._currentstate.calibration != this._readdata.DataByte)
                     {
                         this._isNewState = true;
                     }
-                    this._currentstate.calibration = (byte)this._readdata.DataByte;
+                    this._currentstate.calibration = this._readdata.DataByte;
                     // Whatever the device reports, both current and desired calibration end at 0,
                     // so calibration never stays pending. SendProfile clears the requested value
                     // to match.
-                    if ((byte)this._currentstate.calibration == 0) //Reset Calibration default to 0 as the originanl value always 0 as request. 
+                    if (this._currentstate.calibration == 0) //Reset Calibration default to 0 as the originanl value always 0 as request. 
                         this._desiredstate.calibration = 0;
-                    if ((byte)this._currentstate.calibration != 0)
+                    if (this._currentstate.calibration != 0)
                     { //calibration value is reset if it's not 0, resync with desiredstate 
                         this._currentstate.calibration = 0;
                         this._desiredstate.calibration = 0;
                     }
                     break;
                 case PACKET_COMMAND.PACKET_COMMAND_KEY:
-                    if ((byte)this._currentstate.calibrationkey != (byte)this._readdata.DataByte)
+                    if (this._currentstate.calibrationkey != this._readdata.DataByte)
                     {
                         this._isNewState = true;
                     }
-                    this._currentstate.calibrationkey = (byte)this._readdata.DataByte;
+                    this._currentstate.calibrationkey = this._readdata.DataByte;
                     if (this._initialstate.allvalid)
                     {
-                        if (!((byte)this._currentstate.calibrationkey).Equals((byte)this._desiredstate.calibrationkey))
+                        if (!this._currentstate.calibrationkey.Equals(this._desiredstate.calibrationkey))
                         {
                             this._currentstate.calibrationkeyStatus.Reset();
                             this._isNewState = false;
@@ -1763,14 +1763,14 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     }
                     break;
                 case PACKET_COMMAND.PACKET_COMMAND_STROKE:
-                    if ((byte)this._currentstate.calibrationstroke != (byte)this._readdata.DataByte)
+                    if (this._currentstate.calibrationstroke != this._readdata.DataByte)
                     {
                         this._isNewState = true;
                     }
-                    this._currentstate.calibrationstroke = (byte)this._readdata.DataByte;
+                    this._currentstate.calibrationstroke = this._readdata.DataByte;
                     if (this._initialstate.allvalid)
                     {
-                        if (!((byte)this._currentstate.calibrationstroke).Equals((byte)this._desiredstate.calibrationstroke))
+                        if (!this._currentstate.calibrationstroke.Equals(this._desiredstate.calibrationstroke))
                         {
                             this._currentstate.calibrationstrokeStatus.Reset();
                             this._isNewState = false;
@@ -1838,10 +1838,10 @@ namespace IXVEVO.TALSALIA.TS.FRM
                             multitouchs.touchevent2 |= 0x4;
                         }
                     }
-                    string ret = Utility.ConvertToXml<MultisInfo>(multitouchs);
-                    if (!string.IsNullOrEmpty(ret))
+                    string message = Utility.ConvertToXml<MultisInfo>(multitouchs);
+                    if (!string.IsNullOrEmpty(message))
                     {
-                        this.SendAsynchronous(ret);
+                        this.SendAsynchronous(message);
                     }
                 }
             }
@@ -1851,11 +1851,11 @@ namespace IXVEVO.TALSALIA.TS.FRM
         }
 
         /// <summary>
-        /// Runs on a remoting thread. Invoke marshals the call to OnEndRecieve on the UI thread and
+        /// Runs on a remoting thread. Invoke marshals the call to OnEndReceive on the UI thread and
         /// waits for its bool result. Any exception, including an Invoke on a form whose handle is
         /// gone, returns false to the caller.
         /// </summary>
-        private bool OnBeginRecieve(Guid sender, string message)
+        private bool OnBeginReceive(Guid sender, string message)
         {
             bool ret;
             try
@@ -1874,7 +1874,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
         /// processed. From _server, only an empty message means something: SendSynchronous sends
         /// one when no clients remain, and it restores the OEM defaults. Always returns true.
         /// </summary>
-        private bool OnEndRecieve(Guid sender, string message)
+        private bool OnEndReceive(Guid sender, string message)
         {
             // Sender is coming from Proxy 
             if (!this._server.Equals(sender))
@@ -1915,22 +1915,19 @@ namespace IXVEVO.TALSALIA.TS.FRM
         {
             try
             {
-                using (StringReader sr = new StringReader(message))
+                CommandsInfo command = Utility.ConvertToObject<CommandsInfo>(message);
+                if (command != null)
                 {
-                    CommandsInfo cy = Utility.ConvertToObject<CommandsInfo>(message);
-                    if (cy != null)
+                    if (command.typeguid.Equals(new Guid(Prop.commandsinfoguidstring)))  // command
                     {
-                        if (cy.typeguid.Equals(new Guid("c0c734bc-64a3-44a1-bde5-9bf95dac2256")))  // command
-                        {
-                            this.OnProcessCmd(cy);
-                        }
+                        this.OnProcessCmd(command);
                     }
-                    else
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(message) && message.Equals(COMMAND.APPREQ.ToString()))
                     {
-                        if (!string.IsNullOrEmpty(message) && message.Equals(COMMAND.APPREQ.ToString()))
-                        {
-                            this.SyncProxyApp(5000);
-                        }
+                        this.SyncProxyApp(5000);
                     }
                 }
             }
@@ -2062,17 +2059,17 @@ namespace IXVEVO.TALSALIA.TS.FRM
         {
             bool ret = false;
             int totalclients = 0;
-            ArrayList clientskeptalive;
+            ArrayList unreachableClients;
             string uri;
             Transaction clientTransaction;
             lock (this._clients)
             {
-                clientskeptalive = new ArrayList();
+                unreachableClients = new ArrayList();
                 foreach (Guid clientGuid in this._clients)
                 {
                     try
                     {
-                        uri = "ipc://" + clientGuid.ToString().ToLowerInvariant() + "/15e4b58c-32ee-4a59-9b4b-6cf454172b53.soap";
+                        uri = "ipc://" + clientGuid.ToString().ToLowerInvariant() + "/" + Prop.adminObjectUri;
                         clientTransaction = (Transaction)Activator.GetObject(typeof(Transaction), uri);
 
                         if (clientTransaction != null)
@@ -2082,11 +2079,11 @@ namespace IXVEVO.TALSALIA.TS.FRM
                     }
                     catch (Exception)
                     {
-                        clientskeptalive.Add(clientGuid);
+                        unreachableClients.Add(clientGuid);
                     }
                 }
 
-                foreach (Guid removeClientGuid in clientskeptalive)
+                foreach (Guid removeClientGuid in unreachableClients)
                 {
                     this._clients.Remove(removeClientGuid);
                 }
@@ -2095,10 +2092,10 @@ namespace IXVEVO.TALSALIA.TS.FRM
             }
 
             // With every client gone, an empty message is sent to this process's own Guid, which
-            // OnEndRecieve treats as a restore of the OEM defaults.
+            // OnEndReceive treats as a restore of the OEM defaults.
             if (totalclients < 1)
             {
-                this.OnBeginRecieve(this._server, string.Empty);
+                this.OnBeginReceive(this._server, string.Empty);
             }
             return ret;
         }
@@ -2119,7 +2116,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
         private void SendAsynchronous(string message)
         {
             Transaction.SendDelegate d = new Transaction.SendDelegate(this.SendSynchronous);
-            d.BeginInvoke(this._server, message, new AsyncCallback(FormSrvice.SendCallback), d);
+            d.BeginInvoke(this._server, message, new AsyncCallback(FormService.SendCallback), d);
         }
 
         /// <summary>
@@ -2236,7 +2233,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
                 lock (this.OnSyncProxyApp)
                 {
                     bfired = true;
-                    this.OnSyncProxyApp.BeginInvoke(delay, new AsyncCallback(FormSrvice.SyncProxyApp_Callback), this.OnSyncProxyApp);
+                    this.OnSyncProxyApp.BeginInvoke(delay, new AsyncCallback(FormService.SyncProxyApp_Callback), this.OnSyncProxyApp);
                 }
             }
         }
@@ -2292,7 +2289,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
             this._killtimer.Interval = KILL_TIME;
             this._killtimer.Tick += new EventHandler(this._killtimer_Tick);
             // 
-            // FormSrvice
+            // FormService
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.ClientSize = new System.Drawing.Size(152, 0);
@@ -2300,7 +2297,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
             this.Location = new System.Drawing.Point(-999, -999);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "FormSrvice";
+            this.Name = "FormService";
             this.Opacity = 0;
             this.ShowIcon = false;
             this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
