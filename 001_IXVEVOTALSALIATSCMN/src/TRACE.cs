@@ -8,7 +8,7 @@ namespace IXVEVO.TALSALIA.TS.CMN
 	static public class TRACE
 	{
 		[Conditional("TRACE_ON")]
-		static public void InitilizeLogFile(string fileName)
+		static public void InitializeLogFile(string fileName)
 		{
 		}
 

@@ -59,12 +59,10 @@ namespace IXVEVO.TALSALIA.TS.ClientIPC
             Guid clientappgid       = Guid.NewGuid();  
             string clientapguidname = clientappgid.ToString() + ".soap";
 
-            ///1. 
             if (this.CreateLocal(clientappgid, clientapguidname))
             {
                 this.OnRemoteMessage += new CMN.Transaction.SendDelegate(ClientIPCImpl_OnRemoteMessage);
 
-                ///2.
                 this.ConnectRemote(new Guid(Prop.adminclientsideportname), Prop.adminclientsideuriname);
 
                 return true;
@@ -332,13 +330,7 @@ namespace IXVEVO.TALSALIA.TS.ClientIPC
         /// <returns></returns>
         public bool SetCursorPosOffset(COffset offset)
         {
-            bool bRetValue = false;
-            if (this.Transmit<COffset>(USRCMD.OFFSETCURSOR, offset))
-            {
-                bRetValue = true;
-            }
-
-            return bRetValue;
+            return this.Transmit<COffset>(USRCMD.OFFSETCURSOR, offset);
         }
 
         /// <summary>
