@@ -67,7 +67,7 @@ namespace TSSettingApp
 
 		private void DisplayCalibrationDoneMsg()
 		{
-			DialogResult opResult = MessageBox.Show(MessageBoxStrings.strCalibrationDoneMsg,
+			MessageBox.Show(MessageBoxStrings.strCalibrationDoneMsg,
 				MessageBoxStrings.strCalibrationMsgBoxTitle, MessageBoxButtons.OKCancel,
 				MessageBoxIcon.Asterisk);
 		}
@@ -109,7 +109,7 @@ namespace TSSettingApp
 				}
 				else if (_presenter.IsTouchNotValid(e.Location))
 				{
-					DialogResult opResult = MessageBox.Show(MessageBoxStrings.strWrongTouchMsg,
+					MessageBox.Show(MessageBoxStrings.strWrongTouchMsg,
 					MessageBoxStrings.strCalibrationMsgBoxTitle, MessageBoxButtons.OK,
 					MessageBoxIcon.Asterisk);
 				}

@@ -492,7 +492,7 @@ namespace TSSettingApp
 			CalibrateButton.Name = "CalibrateButton";
 			CalibrateButton.TabStop = false;
 			CalibrateButton.UseVisualStyleBackColor = true;
-			CalibrateButton.Click += new EventHandler(button6_Click);
+			CalibrateButton.Click += new EventHandler(CalibrateButton_Click);
 			// 
 			// TSInformationGB
 			// 
@@ -1161,19 +1161,19 @@ namespace TSSettingApp
 			int unit = int.MinValue;
 			switch ((IXVEVO.TALSALIA.TS.USR.PKTID)id)
 			{
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTIME:
+				case USR.PKTID.BUZZERTIME:
 					unit = BuzzerDurationTB.Maximum - BuzzerDurationTB.Minimum;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTONE:
+				case USR.PKTID.BUZZERTONE:
 					unit = BuzzerToneTB.Maximum - BuzzerToneTB.Minimum;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DOUBLECLICK:
+				case USR.PKTID.DOUBLECLICK:
 					unit = DoubleClickSpeedTB.Maximum - DoubleClickSpeedTB.Minimum;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DRAGTHRESHOLD:
+				case USR.PKTID.DRAGTHRESHOLD:
 					unit = DoubleClickAreaTB.Maximum - DoubleClickAreaTB.Minimum;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.RIGHTCLICK:
+				case USR.PKTID.RIGHTCLICK:
 					unit = RightClickHoldTimeTB.Maximum - RightClickHoldTimeTB.Minimum;
 					break;
 				default:
@@ -1189,12 +1189,12 @@ namespace TSSettingApp
 			if(InvokeRequired)
 			{
 				object[] paraArr = { value, id };
-				System.IAsyncResult r = BeginInvoke(new UpdateUI(this.Update), paraArr);
+				BeginInvoke(new UpdateUI(this.Update), paraArr);
 				return;
 			}
 			switch ((IXVEVO.TALSALIA.TS.USR.PKTID)id)
 			{
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTIME:
+				case USR.PKTID.BUZZERTIME:
 					if (value == 0)
 					{
 						BuzzerDisableRB.Checked = true;
@@ -1213,23 +1213,23 @@ namespace TSSettingApp
 						BuzzerFrequencyGB.Enabled = true;
 					}
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTONE:
+				case USR.PKTID.BUZZERTONE:
 					BuzzerToneTB.Value = value;
 					_buzzerTestButton.DoubleClickTime = value;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DOUBLECLICK:
+				case USR.PKTID.DOUBLECLICK:
 					DoubleClickSpeedTB.Value = value;
 					_mouseTestButton.DoubleClickTime = value*12;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DRAGTHRESHOLD:
+				case USR.PKTID.DRAGTHRESHOLD:
 					DoubleClickAreaTB.Value = value;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.RIGHTCLICK:
+				case USR.PKTID.RIGHTCLICK:
 					RightClickHoldTimeTB.Value = value;
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.CALIBRATION://calibration mode returned from device.
+				case USR.PKTID.CALIBRATION://calibration mode returned from device.
 					break;
-				case (IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.REPORTMODE:
+				case USR.PKTID.REPORTMODE:
 					switch (value)
 					{
 						#region Disable
@@ -1363,13 +1363,13 @@ namespace TSSettingApp
 		{
 		}
 
-		private void button6_Click(object sender, EventArgs e)
+		private void CalibrateButton_Click(object sender, EventArgs e)
 		{
 			if (MessageBox.Show(MessageBoxStrings.strCalibrationMsg, MessageBoxStrings.strCalibrationMsgBoxTitle, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.OK)
 			{
 				if (_commandLines != null && _commandLines.Length > 0 && _commandLines[0].ToLowerInvariant() == "/hardwarecal")
 				{
-					_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.CALIBRATION, USR.CMN_DEFS.PACKET_DATA.CALIBRATION.COMMAND.PACKET_DATA_CALIB_START);
+					_presenter.ChangeTouchScreenSettings(USR.PKTID.CALIBRATION, USR.CMN_DEFS.PACKET_DATA.CALIBRATION.COMMAND.PACKET_DATA_CALIB_START);
 				}
 				else
 				{
@@ -1401,27 +1401,27 @@ namespace TSSettingApp
 
 		private void BuzzerDurationTB_MouseUp(object sender, MouseEventArgs e)
 		{
-			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTIME, BuzzerDurationTB.Value);
+			_presenter.ChangeTouchScreenSettings(USR.PKTID.BUZZERTIME, BuzzerDurationTB.Value);
 		}
 
 		private void BuzzerToneTB_MouseUp(object sender, MouseEventArgs e)
 		{
-			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.BUZZERTONE, BuzzerToneTB.Value);
+			_presenter.ChangeTouchScreenSettings(USR.PKTID.BUZZERTONE, BuzzerToneTB.Value);
 		}
 
 		private void DoubleClickSpeedTB_MouseUp(object sender, MouseEventArgs e)
 		{
-			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DOUBLECLICK, DoubleClickSpeedTB.Value);
+			_presenter.ChangeTouchScreenSettings(USR.PKTID.DOUBLECLICK, DoubleClickSpeedTB.Value);
 		}
 
 		private void DoubleClickAreaTB_MouseUp(object sender, MouseEventArgs e)
 		{
-			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.DRAGTHRESHOLD, DoubleClickAreaTB.Value);
+			_presenter.ChangeTouchScreenSettings(USR.PKTID.DRAGTHRESHOLD, DoubleClickAreaTB.Value);
 		}
 
 		private void RightClickHoldTimeTB_MouseUp(object sender, MouseEventArgs e)
 		{
-			_presenter.ChangeTouchScreenSettings((IXVEVO.TALSALIA.TS.USR.PKTID)USR.PKTID.RIGHTCLICK, RightClickHoldTimeTB.Value);
+			_presenter.ChangeTouchScreenSettings(USR.PKTID.RIGHTCLICK, RightClickHoldTimeTB.Value);
 		}
 
 		private void ToneHighLabel_Click(object sender, EventArgs e)

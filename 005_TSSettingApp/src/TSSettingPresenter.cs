@@ -13,7 +13,7 @@ namespace TSSettingApp
         private ITSSettingView _view = null;
         private TouchScreenSettings _initial = default(TouchScreenSettings);
         private TouchScreenSettings _current = default(TouchScreenSettings);
-        private string _hardwareIdentidy = default(string);
+        private string _hardwareIdentity = default(string);
         private TouchData _touchData = default(TouchData);
         private ushort _buzzerTimeBeforeDisable;
         private static int _numberOfPoints;
@@ -32,7 +32,7 @@ namespace TSSettingApp
         public TSSettingPresenter(ITSSettingView view)
         {
             _view = view;
-            _hardwareIdentidy = string.Empty;
+            _hardwareIdentity = string.Empty;
             _initial = new TouchScreenSettings();
             _current = new TouchScreenSettings();
             _count = 0;
@@ -315,7 +315,7 @@ namespace TSSettingApp
                 {
                         // Buzzer Time
                     case PKTID.BUZZERTIME:                        
-                        result = 4; 
+                        result = CMN_DEFS.PACKET_DATA.BUZZER.TIME.PACKET_BUZZER_TIME_DEFAULT;
                         
                         if (value == 0)
                         {
@@ -335,7 +335,7 @@ namespace TSSettingApp
                             }
                             else
                             {
-                                result = (ushort)(Math.Round((decimal)value * (decimal)_initial.BuzzerTimeFactor));
+                                result = (ushort)(Math.Round((decimal)value * _initial.BuzzerTimeFactor));
                                 if (result > _initial.BuzzerTime.MaximumValue)
                                 {
                                     result = _initial.BuzzerTime.MaximumValue;
@@ -346,7 +346,7 @@ namespace TSSettingApp
                         break;
                         // Buzzer Tone
                     case PKTID.BUZZERTONE:                    
-                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.BuzzerToneFactor) + _initial.BuzzerTone.MinimumValue);
+                        result = (ushort)(Math.Round((decimal)value * _initial.BuzzerToneFactor) + _initial.BuzzerTone.MinimumValue);
                         if (result <= _initial.BuzzerTone.MinimumValue)
                         {
                             result = _initial.BuzzerTone.MinimumValue;
@@ -369,7 +369,7 @@ namespace TSSettingApp
                         break;
                         // Double Click Time                        
                     case PKTID.DOUBLECLICK:                      
-                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.DoubleClickTimeFactor) + _initial.DoubleClickTime.MinimumValue);
+                        result = (ushort)(Math.Round((decimal)value * _initial.DoubleClickTimeFactor) + _initial.DoubleClickTime.MinimumValue);
                         if (result <= _initial.DoubleClickTime.MinimumValue)
                         {
                             result = _initial.DoubleClickTime.MinimumValue;
@@ -382,7 +382,7 @@ namespace TSSettingApp
                         break;
                         // Drag Threshold
                     case PKTID.DRAGTHRESHOLD:
-                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.DragThresholdFactor) + _initial.DragThreshold.MinimumValue);
+                        result = (ushort)(Math.Round((decimal)value * _initial.DragThresholdFactor) + _initial.DragThreshold.MinimumValue);
                         if (result <= _initial.DragThreshold.MinimumValue)
                         {
                             result = _initial.DragThreshold.MinimumValue;
@@ -409,7 +409,7 @@ namespace TSSettingApp
                         break;
                         // Right Click Delay
                     case PKTID.RIGHTCLICK:
-                        result = (ushort)(Math.Round((decimal)value * (decimal)_initial.RightClickDelayFactor) + _initial.RightClickDelay.MinimumValue);
+                        result = (ushort)(Math.Round((decimal)value * _initial.RightClickDelayFactor) + _initial.RightClickDelay.MinimumValue);
                         if (result <= _initial.RightClickDelay.MinimumValue)
                         {
                             result = _initial.RightClickDelay.MinimumValue;
@@ -604,10 +604,10 @@ namespace TSSettingApp
                 {
                     if (_ipcClass._ipc.HardWareID != null && !_ipcClass._ipc.HardWareID.Equals(string.Empty))
                     {
-                        if (_hardwareIdentidy.Equals(string.Empty))
+                        if (_hardwareIdentity.Equals(string.Empty))
                         {
-                            _hardwareIdentidy = _ipcClass._ipc.HardWareID;
-                            ParseHardwareID(_hardwareIdentidy);
+                            _hardwareIdentity = _ipcClass._ipc.HardWareID;
+                            ParseHardwareID(_hardwareIdentity);
                         }
                     }
                     PKTID packetId = (PKTID)pocket.PropertyId;
@@ -633,7 +633,7 @@ namespace TSSettingApp
                             }
                             else if (pocket.CurrentValue > _initial.BuzzerTimeFactor)
                             {
-                                value = Convert.ToInt32(Math.Round((decimal)pocket.CurrentValue / (decimal)_initial.BuzzerTimeFactor));
+                                value = Convert.ToInt32(Math.Round((decimal)pocket.CurrentValue / _initial.BuzzerTimeFactor));
                             }
                             else
                             {
@@ -650,7 +650,7 @@ namespace TSSettingApp
                             }
                             _current.BuzzerTone = pocket;
 
-                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.BuzzerTone.MinimumValue) / (decimal)_initial.BuzzerToneFactor);
+                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.BuzzerTone.MinimumValue) / _initial.BuzzerToneFactor);
                             _view.Update(value, (int)packetId);
                             break;
                         case PKTID.USR_PKT_LBUTTON_THRESHOLD:
@@ -667,7 +667,7 @@ namespace TSSettingApp
                             }
                             _current.DoubleClickTime = pocket;
 
-                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.DoubleClickTime.MinimumValue) / (decimal)_initial.DoubleClickTimeFactor);
+                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.DoubleClickTime.MinimumValue) / _initial.DoubleClickTimeFactor);
                             _view.Update(value, (int)packetId);
                             break;
                         case PKTID.DRAGTHRESHOLD:
@@ -678,7 +678,7 @@ namespace TSSettingApp
                             }
                             _current.DragThreshold = pocket;
 
-                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.DragThreshold.MinimumValue) / (decimal)_initial.DragThresholdFactor);
+                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.DragThreshold.MinimumValue) / _initial.DragThresholdFactor);
                             _view.Update(value, (int)packetId);
                             break;
                         case PKTID.REPORTMODE:
@@ -713,7 +713,7 @@ namespace TSSettingApp
                             }
                             _current.RightClickDelay = pocket;
 
-                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.RightClickDelay.MinimumValue) / (decimal)_initial.RightClickDelayFactor);
+                            value = (int)Math.Round((decimal)(pocket.CurrentValue - _initial.RightClickDelay.MinimumValue) / _initial.RightClickDelayFactor);
                             _view.Update(value, (int)packetId);
                             break;
                     }
