@@ -529,7 +529,7 @@ namespace IXVEVO.TALSALIA.TS.FRM
 
                         if ((file != null) && (!file.IsInvalid && !file.IsClosed))
                         {
-                            FileStream fs = new FileStream(file, FileAccess.ReadWrite, 65, true);
+                            FileStream fs = new FileStream(file, FileAccess.ReadWrite, DEVICE_PACKET_SIZE, true);
 
                             if ((fs != null) && (fs.CanRead && fs.CanWrite && fs.IsAsync))
                             {
